@@ -1,0 +1,9 @@
+namespace FendaLin.Basic
+{
+    public class NamespaceDoc
+    {
+        internal NamespaceDoc()
+        {
+        }
+    }
+}
