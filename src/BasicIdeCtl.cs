@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using FendaLin.Basic.Classic;
 using FendaLin.Basic.Internal;
 using FendaLin.Basic.MC.Internal;
+using HelpEventArgs = FendaLin.Basic.Classic.HelpEventArgs;
 
 namespace FendaLin.Basic
 {   /// <summary>
@@ -107,7 +108,7 @@ namespace FendaLin.Basic
             {
                 // Copies the engine's current value back into the staging table so it survives the
                 // window being recreated.
-                object? propval = mc_!.GetPropertyValue(propdef.Code);
+                object? propval = mc_!.GetProperty(propdef.Code);
                 // Hashtable.Add throws on a duplicate key, so this relies on the table having been
                 // emptied by DisposeOfProperties when the handle was first set up.
                 properties_!.Add(propdef.Code, propval!);
@@ -134,7 +135,7 @@ namespace FendaLin.Basic
             if (propdef.HasDefaultValue(GetTheRealType()))
             {
                 object? propVal = properties_![propdef.Code];
-                mc_!.SetPropertyValue(propdef.Code, propVal!);
+                mc_!.SetProperty(propdef.Code, propVal!);
                 // Each pushed value is also written to the trace, so the initial configuration
                 // shows up in the log.
                 basic_!.TraceNamedValue(propdef.Name, propVal!);
@@ -153,9 +154,9 @@ namespace FendaLin.Basic
             {
                 // Redraw is switched off while many properties change at once and switched back on
                 // after the loop. The two calls must stay paired.
-                mc_!.SendAppSyncMessage(McSetRedraw, IntPtr.Zero, new nint(1));
+                mc_!.SendMessage(McSetRedraw, IntPtr.Zero, new IntPtr(1));
                 DefinitionTables.InvokeForEachProperty(new DefinitionTables.ForEach(SetBasicPropertyValue), new object[0]);
-                mc_.SendAppSyncMessage(McSetRedraw);
+                mc_.SendMessage(McSetRedraw);
                 // Clearing the table is what makes later property access go live. Values that are
                 // disposable are disposed here.
                 DisposeOfProperties();
@@ -173,7 +174,7 @@ namespace FendaLin.Basic
             Assembly? assemblyNet = NativeLoader.GetNetUtilAssembly();
             basic_.TraceNamedValue("*NetUtilAssembly", (assemblyNet == null) ? "(none)" : assemblyNet!.FullName!);
 
-            string assemblyDll = mc_!.GetSystemStringInfo(McVersionString)!;
+            string assemblyDll = mc_!.ReadText(McVersionString)!;
             basic_!.TraceNamedValue("*DllVersion", assemblyDll);
             basic_.TraceNamedValue("*ThreadId", Thread.CurrentThread.ManagedThreadId);
             basic_.TraceNamedValue("*DomainId", AppDomain.CurrentDomain.Id);
@@ -209,17 +210,17 @@ namespace FendaLin.Basic
                     hostLoaded_ = true;
                     mc_!.InitializeIDE();
                     mc_!.InitializeBasic();
-                    mc_!.InitializeDevices(true);
+                    mc_!.InitializeHost(true);
                     mc_!.InitializeEditor();
                     // Falls back to a fixed-pitch font when no font was configured.
-                    if (mc_!.GetDefaultFont() == null)
+                    if (mc_!.GetFont() == null)
                     {
-                        mc_!.SetDefaultFont(new System.Drawing.Font("Courier New", 10f));
+                        mc_!.SetFont(new System.Drawing.Font("Courier New", 10f));
                     }
 
                     // Redraw stays off while the host menus are created and merged. It is switched
                     // back on after the loop.
-                    mc_!.SendAppSyncMessage(McSetRedraw, IntPtr.Zero, new nint(1));
+                    mc_!.SendMessage(McSetRedraw, IntPtr.Zero, new IntPtr(1));
                     Form? form = null;
 
                     // Walks up to the first Form ancestor only. Every exit from the loop breaks
@@ -235,7 +236,7 @@ namespace FendaLin.Basic
 
                             // No menu merge for a non-MDI form that is nested inside another
                             // control, or when NegotiateMenus is off.
-                            if ((form.IsMdiChild == false && form.Parent != null) || (bool)mc_!.GetPropertyValue(PropCode.NegotiateMenus)! == false)
+                            if ((form.IsMdiChild == false && form.Parent != null) || (bool)mc_!.GetProperty(PropCode.NegotiateMenus)! == false)
                             {
                                 break;
                             }
@@ -267,7 +268,7 @@ namespace FendaLin.Basic
                         }
                     }
 
-                    mc_.SendAppSyncMessage(McSetRedraw);
+                    mc_.SendMessage(McSetRedraw);
                 }
                 else
                 {
@@ -294,7 +295,7 @@ namespace FendaLin.Basic
             // At runtime, device initialization runs again once the window exists.
             if (!IsInDesignMode())
             {
-                mc_!.InitializeDevices(true);
+                mc_!.InitializeHost(true);
             }
         }
 
@@ -323,7 +324,7 @@ namespace FendaLin.Basic
 
             if (mc_ != null)
             {
-                mc_.ShutdownEditor(false);
+                mc_.ResetHandle(false);
             }
         }
 
@@ -2737,7 +2738,7 @@ namespace FendaLin.Basic
             // handlers run.
             if (forms_.TryGetValue(ManageConstants.OnCaptionChange, out Form? form))
             {
-                form.Text = (string)mc_!.GetPropertyValue(PropCode.Caption)!;
+                form.Text = (string)mc_!.GetProperty(PropCode.Caption)!;
             }
 
             if (hashtable_![EventCode.CaptionChange] is EventHandler<EventArgs> handler)
@@ -3396,7 +3397,7 @@ namespace FendaLin.Basic
             {
                 if ((e.Button & MouseButtons.Left) != 0)
                 {
-                    mc_!.SendAppSyncMessage(McMouseDown, new nint(e.X), new nint(e.Y));
+                    mc_!.SendMessage(McMouseDown, new IntPtr(e.X), new IntPtr(e.Y));
                 }
             }
         }
@@ -3435,7 +3436,7 @@ namespace FendaLin.Basic
         protected override void OnHandleCreated(EventArgs e)
         {
             // Registers the new handle with the engine before base handlers run.
-            mc_!.SetRegisteredValue(Handle, IsInDesignMode());
+            mc_!.AttachHandle(Handle, IsInDesignMode());
             base.OnHandleCreated(e);
         }
 
@@ -3453,7 +3454,7 @@ namespace FendaLin.Basic
                 case WM_SETCURSOR:
                     if (mc_ != null)
                     {
-                        m.Result = mc_!.SendAppSyncMessage(McSetCursor, m.WParam, m.LParam);
+                        m.Result = mc_!.SendMessage(McSetCursor, m.WParam, m.LParam);
                         return;
                     }
 
@@ -3469,7 +3470,7 @@ namespace FendaLin.Basic
         private void Menu_Click(object? sender, EventArgs e)
         {
             // Clears the status text before the command runs.
-            mc_!.LaunchCommand(McStatusText, "");
+            mc_!.SendText(McStatusText, "");
             var menuItem = sender as BasicIdeMenuItem;
             // File Exit raises FileExit. Every other item goes through OverrideMenuCommand, which
             // runs the command unless a handler cancels it.
@@ -3499,20 +3500,20 @@ namespace FendaLin.Basic
             // A null sender means the pointer left the menu, so the status text is cleared.
             if (sender == null)
             {
-                mc_!.LaunchCommand(McStatusText, (string?)null);
+                mc_!.SendText(McStatusText, (string?)null);
                 return;
             }
 
             var menuItem = sender as BasicIdeMenuItem;
             if (menuItem!.Description != null && menuItem!.Description.Length > 0)
             {
-                mc_!.LaunchCommand(McStatusText, menuItem!.Description);
+                mc_!.SendText(McStatusText, menuItem!.Description);
             }
         }
 
         private void ToolStripMenu_Click(object? sender, EventArgs e)
         {
-            mc_!.LaunchCommand(McStatusText, "");
+            mc_!.SendText(McStatusText, "");
             var menuItem = sender as BasicIdeToolStripMenuItem;
             if (menuItem!.CmdId == CommandConstants.FileExit)
             {
@@ -3537,7 +3538,7 @@ namespace FendaLin.Basic
         private void ToolStripMenu_ToolTip(object? sender, EventArgs e)
         {
             var menuItem = sender as BasicIdeToolStripMenuItem;
-            mc_!.LaunchCommand(McStatusText, menuItem!.Description!);
+            mc_!.SendText(McStatusText, menuItem!.Description!);
         }
         #endregion
 
@@ -3641,7 +3642,7 @@ namespace FendaLin.Basic
                     object? propVal =
                         properties_!.ContainsKey(propCode) ?
                         properties_![propCode] :
-                        mc_!.GetPropertyValue(propCode);
+                        mc_!.GetProperty(propCode);
                     if (scope.Tracing)
                     {
                         basic_.TraceResult(propVal!);
@@ -3696,7 +3697,7 @@ namespace FendaLin.Basic
 
                     else
                     {
-                        mc_!.SetPropertyValue(propCode, newValue!);
+                        mc_!.SetProperty(propCode, newValue!);
                     }
                 }
 
@@ -3933,9 +3934,9 @@ namespace FendaLin.Basic
                             case EventCode.OverrideMenuCommand:
                                 {
                                     OverrideMenuCommandEventArgs e = new((CommandConstants)parms[0]!);
-                                    // Handlers are skipped when the engine's popup is empty.
+                                    // Handlers are skipped while a menu is modal.
                                     // Cancel then keeps the value it was created with.
-                                    if (mc_!.IsPopupEmpty() == false)
+                                    if (mc_!.IsMenuModal() == false)
                                     {
                                         OnOverrideMenuCommand(e);
                                     }
@@ -4090,7 +4091,7 @@ namespace FendaLin.Basic
                         using (new TracingScope(basic_!, true))
                         {
                             basic_!.OpenScope("*MC.Dispose");
-                            mc_!.ShutdownEditor(false);
+                            mc_!.ResetHandle(false);
                             mc_.Dispose();
                             mc_ = null;
                         }

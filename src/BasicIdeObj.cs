@@ -6,7 +6,6 @@ namespace FendaLin.Basic
     using System.IO;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
-    using Classic = FendaLin.Basic.Classic;
 
     /// <summary>
     /// Main IDE window component.
@@ -1137,7 +1136,7 @@ namespace FendaLin.Basic
             // Tracing reports the value that was chosen, whether it came from the cache or from
             // controlUnit.
             if (breg.Tracing)
-                engine.TraceProperty(propdef.Name, val);
+                engine.TraceNamedValue(propdef.Name, val);
 
             return true;
         }
@@ -1156,14 +1155,14 @@ namespace FendaLin.Basic
             if (engine == null)
                 Internal.BasicHelpers.ThrowApplicationError("Basic Object has not been initialized.");
 
-            var tflags = engine.TraceFlags;
+            var tflags = engine.TraceLevel;
 
             // The loader scope and the tracing scope are disposed when the method returns,
             // including the early return when a window already exists.
             using (new Internal.LoaderScope(engine))
             using (var block = new Internal.TracingScope(engine, 0 != (tflags & TraceConstants.Action)))
             {
-                if (block.Tracing) engine.TraceEnter("CreateOverlappedWindow");
+                if (block.Tracing) engine.OpenScope("CreateOverlappedWindow");
 
                 // A window that already exists is never created again. Because of this, the event
                 // handlers that open the window on demand can call this method more than once and
@@ -1184,11 +1183,11 @@ namespace FendaLin.Basic
                 // The platform is switched only around CreateWindow and is restored to
                 // PlatformDefault with an empty Guid straight afterwards. Any other call made
                 // while UsesMonolithic is in effect would run under that platform setting.
-                engine.SetPlatform(UsesMonolithic, secretId);
+                engine.SetIcons(UsesMonolithic, secretId);
 
                 macroControl.CreateWindow(left, top, width, height);
 
-                engine.SetPlatform(PlatformDefault, Guid.Empty);
+                engine.SetIcons(PlatformDefault, Guid.Empty);
 
                 // Redraw is switched off here and is switched back on at the end of the branch
                 // below. Properties are applied, and any file is loaded, before the window paints.
@@ -1214,7 +1213,7 @@ namespace FendaLin.Basic
 
                 // The new control is attached to controlUnit while the unit is still alive. Only
                 // after that is host set and the unit disposed.
-                macroControl.Attach(controlUnit);
+                macroControl.AttachUnit(controlUnit);
 
                 // Once host is set, Fire no longer returns parms unchanged at its first check.
                 // From here on, events reach the handlers in this class.
@@ -1222,8 +1221,8 @@ namespace FendaLin.Basic
                 // The current DotNetAutoCleanup setting is saved first, and then the feature is
                 // turned off on the unit. This way, disposing the unit in the next step does not
                 // trigger the cleanup.
-                bool savCleanup = (bool)controlUnit.CallMethod(MethCode.AddExtension, "$Feature DotNetAutoCleanup", null);
-                controlUnit.CallMethod(MethCode.AddExtension, "$Feature DotNetAutoCleanup Off", null);
+                bool savCleanup = (bool)controlUnit.InvokeMethod(MethCode.AddExtension, "$Feature DotNetAutoCleanup", null);
+                controlUnit.InvokeMethod(MethCode.AddExtension, "$Feature DotNetAutoCleanup Off", null);
 
                 // After this point controlUnit is null. Any code that reads controlUnit after the
                 // window has been created must handle that null.
@@ -1238,7 +1237,7 @@ namespace FendaLin.Basic
                 // If the feature was already off before the handover, the new control is also
                 // turned off to match. If it was on, the control keeps its own setting.
                 if (!savCleanup)
-                    macroControl.CallMethod(MethCode.AddExtension, "$Feature DotNetAutoCleanup Off", null);
+                    macroControl.InvokeMethod(MethCode.AddExtension, "$Feature DotNetAutoCleanup Off", null);
 
                 // When there is no file name, redraw is restored with a single message and no file
                 // is reopened in the editor.
@@ -1256,10 +1255,10 @@ namespace FendaLin.Basic
                     // language parsed from the file name. The handle returned by CodeParseForLang
                     // is what ModuleSetLang receives, so these two messages must stay together and
                     // in this order.
-                    macroControl.SendStringMessage(CodeOpenFile, fileName);
-                    macroControl.SendStringMessage(CodeString, vcode);
+                    macroControl.SendText(CodeOpenFile, fileName);
+                    macroControl.SendText(CodeString, vcode);
 
-                    IntPtr hModule = macroControl.SendStringMessage(CodeParseForLang, fileName);
+                    IntPtr hModule = macroControl.SendText(CodeParseForLang, fileName);
                     macroControl.SendMessage(ModuleSetLang, IntPtr.Zero, hModule);
 
                     IntPtr index = IntPtr.Zero;
@@ -1276,7 +1275,7 @@ namespace FendaLin.Basic
                 // the cached WindowState. If it is not visible, the window is created but stays
                 // hidden.
                 if (vis)
-                    macroControl.ShowWindow(state);
+                    macroControl.SetWindowState(state);
             }
         }
 
@@ -1298,7 +1297,7 @@ namespace FendaLin.Basic
             if (cmdId == ShowErrorValue && macroControl != null && !showingError && lastError != null)
             {
                 showingError = true;
-                macroControl.ShowError(lastError);
+                macroControl.ReportError(lastError);
                 // The flag is reset without try/finally. If ShowError throws, showingError stays
                 // true and later ShowError requests go through InvokeMethod instead.
                 showingError = false;
@@ -1877,7 +1876,7 @@ namespace FendaLin.Basic
                 {
                     try
                     {
-                        if (block.Tracing) engine.TraceEnter(fi, parms);
+                        if (block.Tracing) engine.TraceEvent(fi, parms);
 
                         // Each case reads its inputs from fixed positions in parms and writes the
                         // handler's results back into later positions. The caller reads the same
@@ -2041,7 +2040,7 @@ namespace FendaLin.Basic
                                 break;
                         }
 
-                        if (block.Tracing) engine.TraceLeave(fi, parms);
+                        if (block.Tracing) engine.TraceEventResult(fi, parms);
                     }
                     catch (Exception e)
                     {
@@ -2081,18 +2080,18 @@ namespace FendaLin.Basic
             {
                 using (new Internal.TracingScope(engine, true))
                 {
-                    if (engine != null) engine.TraceEnter("Dispose");
+                    if (engine != null) engine.OpenScope("Dispose");
 
                     if (macroControl != null)
                     {
                         using (new Internal.TracingScope(engine, true))
                         {
-                            if (engine != null) engine.TraceEnter("*MC.Dispose");
+                            if (engine != null) engine.OpenScope("*MC.Dispose");
 
                             // The control is shut down before it is disposed, and the field is set
                             // to null. This lets later checks such as Fire, ExecuteMenuCommand and
                             // CreateOverlappedWindow see that no window exists.
-                            macroControl.Shutdown(true);
+                            macroControl.ResetHandle(true);
                             macroControl.Dispose();
                             macroControl = null;
                         }

@@ -79,6 +79,7 @@ namespace FendaLin.Basic {
 
 	  bool IsReady();
 	  bool IsRunning();
+	  bool IsMenuModal();
 
       /// <summary>
       /// Dispatches by code; the parameter count and types expected for each MethCode are set by

@@ -122,10 +122,10 @@ namespace FendaLin.Basic.CU
         public bool DesignModeChanging( /* ScriptEngine */ object CodeUnit, /* bool */ bool DesignMode )
         {
             Marshal.ReleaseComObject( CodeUnit );
-            // Entering design mode raises DesignModeChanging, and leaving it raises
-            // DesignModeQuery. Both start a cancel flag at false, and the engine gets its inverse,
+            // Entering design mode raises EnterDesignMode, and leaving it raises
+            // LeaveDesignMode. Both start a cancel flag at false, and the engine gets its inverse,
             // so it gets true unless a handler cancels.
-            object[] retval = _fire.Fire( DesignMode ? EventCode.DesignModeChanging : EventCode.DesignModeQuery, false );
+            object[] retval = _fire.Fire( DesignMode ? EventCode.EnterDesignMode : EventCode.LeaveDesignMode, false );
             return !( (bool)retval[0] );
         }
         [DispId( 12 )]
@@ -336,7 +336,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
         {
             // Assignment goes through the Evaluate property setter with two index arguments: the
             // expression to assign to and the depth.
-            SetDispPropertyInternal( "Evaluate", lhs, depth, rhs );
+            SetDispProperty( "Evaluate", lhs, depth, rhs );
         }
         public object CreateHandler( string prototype )
         {

@@ -763,6 +763,29 @@ namespace FendaLin.Basic {
 	}
 
 	/// <summary>
+	/// Results of Shutdown, as a form's closing handler reads them.
+	/// </summary>
+	[Description("Event result constants.")]
+	public enum
+		EventReturnConstants {
+		[Description("Nothing in progress: go on.")]
+		EventResultOk = 0,
+
+		[Description("An event is in progress: try again later.")]
+		EventResultPending = -1,
+
+		[Description("A handler took care of it: stop.")]
+		EventResultHandled = 1
+	}
+
+	[Description("Sheet close constants.")]
+	public enum
+		SheetCloseConstants {
+		[Description("The sheet is not closed.")]
+		CancelSheetClose = -1
+	}
+
+	/// <summary>
 	/// A host drives the editor through this contract. Events flow from the editor to the host, and
 	/// properties and methods are called by the host.
 	/// </summary>

@@ -296,10 +296,10 @@ namespace FendaLin.Basic.Classic
           mi.Enabled = basic.IsMenuCommandEnabled(mi.CmdId);
           mi.Checked = basic.IsMenuCommandChecked(mi.CmdId);
 
-          // Relies on MacroOpen1 to MacroOpen9 being consecutive enum values: MacroOpen3 gives 3.
-          if (mi.CmdId >= CommandConstants.MacroOpen1 && mi.CmdId <= CommandConstants.MacroOpen9)
+          // Relies on FileMRU1 to FileMRU9 being consecutive enum values: FileMRU3 gives 3.
+          if (mi.CmdId >= CommandConstants.FileMRU1 && mi.CmdId <= CommandConstants.FileMRU9)
           {
-            int macro = (int)mi.CmdId - (int)CommandConstants.MacroOpen1 + 1;
+            int macro = (int)mi.CmdId - (int)CommandConstants.FileMRU1 + 1;
             // Slots past the list limit are hidden before FileMRU is read, so the index stays
             // within the list.
             mi.Available = macro <= basic.FileMRULimit;
@@ -574,9 +574,9 @@ namespace FendaLin.Basic.Classic
           bi.Enabled = basic.IsMenuCommandEnabled(bi.CmdId);
           bi.Checked = basic.IsMenuCommandChecked(bi.CmdId);
 
-          if (bi.CmdId >= CommandConstants.MacroOpen1 && bi.CmdId <= CommandConstants.MacroOpen9)
+          if (bi.CmdId >= CommandConstants.FileMRU1 && bi.CmdId <= CommandConstants.FileMRU9)
           {
-            int macro = (int)bi.CmdId - (int)CommandConstants.MacroOpen1 + 1;
+            int macro = (int)bi.CmdId - (int)CommandConstants.FileMRU1 + 1;
             bi.Visible = macro <= basic.FileMRULimit;
 
             if (bi.Visible)

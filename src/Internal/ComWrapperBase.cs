@@ -43,7 +43,7 @@ namespace FendaLin.Basic.Internal
 			return result;
 		}
 
-		public IntPtr Handle
+		public IntPtr Pointer
 		{
 			get { return pointer; }
 		}

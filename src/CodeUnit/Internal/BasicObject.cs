@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Reflection;
 using FendaLin.Basic.Internal;
+using FendaLin.Basic.CU;
 using System.Security.Permissions;
 
 namespace FendaLin.Basic.CodeUnit.Internal
@@ -489,6 +490,14 @@ namespace FendaLin.Basic.CodeUnit.Internal
          {
 	      return disconnecting;
 	      }
+
+      /// <summary>
+      /// Without a window there are no menus, so none is ever modal.
+      /// </summary>
+      public bool IsMenuModal ()
+         {
+         return false;
+         }
 
       /// <summary>
       /// internal IsInitialized method.

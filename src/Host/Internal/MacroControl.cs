@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using FendaLin.Basic.Classic;
 using FendaLin.Basic.CodeUnit.Internal;
 using FendaLin.Basic.Internal;
-namespace FendaLin.Basic.Host.Internal
+namespace FendaLin.Basic.MC.Internal
 {
     internal class MacroControl : IDisposable, IBasicHost
     {
@@ -29,6 +29,7 @@ namespace FendaLin.Basic.Host.Internal
         private int pendingSheet;
         private bool disconnecting;
         private bool designMode = true;
+        private bool modalIdeDialog;
 
         /// <summary>
         /// The memory pressure added here is removed once in Dispose, guarded by the callback being
@@ -200,6 +201,41 @@ namespace FendaLin.Basic.Host.Internal
         public bool IsSealed()
         {
             return isSealed;
+        }
+
+        /// <summary>
+        /// Once the IDE starts, the menu negotiation is sealed (NegotiateMenus is a !IsStarted
+        /// property) and the window is told which menus it shows.
+        /// </summary>
+        public void InitializeIDE()
+        {
+            Seal();
+            UpdateMenuState();
+        }
+
+        /// <summary>
+        /// The trace level stored before the window existed is passed on to the engine.
+        /// </summary>
+        public void InitializeBasic()
+        {
+            InvokeMethod(MethCode.Trace, new TraceCategoryFormatter(objectLoader.TraceLevel));
+        }
+
+        /// <summary>
+        /// The editor starts with no caption seen, so the first one fires CaptionChange.
+        /// </summary>
+        public void InitializeEditor()
+        {
+            ClearCaption();
+        }
+
+        /// <summary>
+        /// The set of managed forms decides which menus the window shows (File|Exit among them).
+        /// </summary>
+        public void CausePropertySync()
+        {
+            if (IsRunning())
+                UpdateMenuState();
         }
 
         /// <summary>
@@ -779,9 +815,11 @@ namespace FendaLin.Basic.Host.Internal
                     fire.Fire(EventCode.MacroEnd, ReadText(1387));
                     break;
                 case 11:
+                    modalIdeDialog = true;
                     fire.Fire(EventCode.ModalIdeDialog, true);
                     break;
                 case 12:
+                    modalIdeDialog = false;
                     fire.Fire(EventCode.ModalIdeDialog, false);
                     break;
                 // Change always fires. CaptionChange fires only when the caption read back differs
@@ -850,6 +888,14 @@ namespace FendaLin.Basic.Host.Internal
         public bool IsReady()
         {
             return disconnecting;
+        }
+
+        /// <summary>
+        /// True while the IDE shows one of its modal dialogs (Notify kinds 11 and 12).
+        /// </summary>
+        public bool IsMenuModal()
+        {
+            return modalIdeDialog;
         }
 
         public bool IsRunning()
