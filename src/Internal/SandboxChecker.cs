@@ -21,7 +21,7 @@ namespace FendaLin.Basic.Internal
 		private Dictionary<Assembly, SandboxRules> registered = new Dictionary<Assembly, SandboxRules>();
 		private Dictionary<Type, bool> typeCache = new Dictionary<Type, bool>();
 		private Dictionary<Type, bool> resultCache = new Dictionary<Type, bool>();
-		private Dictionary<MemberInfo, bool> memberCache = new Dictionary<MemberInfo, bool>();
+		private Dictionary<KeyValuePair<Type, MemberInfo>, bool> memberCache = new Dictionary<KeyValuePair<Type, MemberInfo>, bool>();
 		private Dictionary<string, bool> dynamicCache = new Dictionary<string, bool>();
 
 		public SandboxRules Rules
@@ -143,11 +143,12 @@ namespace FendaLin.Basic.Internal
 			if (!enabled)
 				return true;
 			bool allowed;
-			if (memberCache.TryGetValue(memberInfo, out allowed))
+			KeyValuePair<Type, MemberInfo> key = new KeyValuePair<Type, MemberInfo>(type, memberInfo);
+			if (memberCache.TryGetValue(key, out allowed))
 				return allowed;
 
 			allowed = IsFreeType(type) || (IsTypeAllowed(type) && RulesFor(type).AllowMember(type, memberInfo));
-			memberCache[memberInfo] = allowed;
+			memberCache[key] = allowed;
 			return allowed;
 		}
 
