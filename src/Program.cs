@@ -423,7 +423,7 @@ namespace FendaLin.Basic
 		public IntPtr CreateHandlers(string prefix, IntPtr eventObj) { using (ComObject o = _ibnu_.CreateHandlers(prefix, _from_punk_(eventObj))) { return o.GetDispatchPointer(); } }
 		public string Decode64(string data) { return Util.Decode64(data); } // static utility function
 		public string Decrypt64(string password, string data) { return Util.Decrypt64(password, data); } // static utility function
-		public bool Disconnect() { return Disconnect(); }
+		public bool Disconnect() { return _ibnu_.Disconnect(); }
 		public string Encode64(string data) { return Util.Encode64(data); } // static utility function
 		public string Encrypt64(string password, string data) { return Util.Encrypt64(password, data); } // static utility function
 		public bool InEvent { get { return _ibnu_.InEvent; } }
