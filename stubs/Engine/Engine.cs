@@ -145,8 +145,12 @@ namespace FendaLin.Basic.StandIn
 		{
 			if (name == null && code == null)
 				return currentFile;
-			macros[name] = code;
-			return null;
+			string error = (string)Call("WriteMacro", name, code);
+			if (error != null)
+				SetError(name, error);
+			else
+				macros[name] = code;
+			return error;
 		}
 
 		public void SetMacroTouch(string name)
@@ -225,6 +229,7 @@ namespace FendaLin.Basic.StandIn
 		public bool Shutdown()
 		{
 			Running = false;
+			ShutDown = true;
 			return true;
 		}
 
