@@ -7,7 +7,7 @@ using Xunit;
 namespace FendaLin.Basic.Tests
 {
 	[ComVisible(true)]
-	public class Button
+	public class ButtonEvents
 	{
 #pragma warning disable 67
 		public event EventHandler Click;
@@ -91,7 +91,7 @@ namespace FendaLin.Basic.Tests
 					Assert.Equal(file + "|Sub Main()", handler.Prototype);
 					handler.Call();
 				}
-				using (Handlers handlers = basic.CreateHandlers("|Button_", new Button()))
+				using (Handlers handlers = basic.CreateHandlers("|Button_", new ButtonEvents()))
 				{
 					Assert.Equal(1, handlers.Count);
 					using (Handler click = handlers[0])
