@@ -113,7 +113,8 @@ namespace FendaLin.Basic.StandIn
 				default:
 					// The setters keep their value where its getter reads it: 4 -> 3, 6 -> 5,
 					// 8 -> 7, 10 -> 9, 17 -> 18.
-					specials[kind == 17 ? 18 : kind - (kind >= 4 && kind <= 10 && kind % 2 == 0 ? 1 : 0)] = arg;
+					// The icon setters keep a copy (KeepIcon).
+					specials[kind == 17 ? 18 : kind - (kind >= 4 && kind <= 10 && kind % 2 == 0 ? 1 : 0)] = kind == 4 || kind == 8 || kind == 10 ? KeepIcon(kind, arg) : arg;
 					return 0;
 			}
 		}
