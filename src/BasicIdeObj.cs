@@ -1122,9 +1122,11 @@ namespace FendaLin.Basic
                     break;
 
                 // The MRU limit is set before the MRU list. If the list were set first, the
-                // previous limit could trim it before the new limit applies.
+                // previous limit could trim it before the new limit applies. controlUnit, which
+                // kept the list, gets the same limit, so the list is as long as the control reads.
                 case PropCode.FileMRULimit:
                     mc.SetProperty(propdef.Code, val);
+                    controlUnit.SetProperty(propdef.Code, val);
                     mc.SetProperty(PropCode.FileMRU, controlUnit.GetProperty(PropCode.FileMRU));
                     break;
 
