@@ -230,7 +230,7 @@ namespace FendaLin.Basic.MC.Internal
         }
 
         /// <summary>
-        /// The set of managed forms decides which menus the window shows (File|Exit among them).
+        /// Called after the managed forms change: the window is told again which menus it shows.
         /// </summary>
         public void CausePropertySync()
         {
