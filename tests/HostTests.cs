@@ -2,23 +2,26 @@ using System.Collections.Generic;
 using FendaLin.Basic;
 using Xunit;
 
-public class HostTests
+namespace FendaLin.Basic.Tests
 {
-    [Fact]
-    public void HeadlessEngineStartsShutsDownAndDisconnects()
-    {
-        var basic = new BasicNoUIObj();
-        var seen = new List<string>();
-        basic.Disconnecting += (s, e) => seen.Add("Disconnecting");
-        basic.Disconnected += (s, e) => seen.Add("Disconnected");
-        basic.Disposed += (s, e) => seen.Add("Disposed");
+	public class HostTests
+	{
+		[Fact]
+		public void HeadlessEngineStartsShutsDownAndDisconnects()
+		{
+			var basic = new BasicNoUIObj();
+			var seen = new List<string>();
+			basic.Disconnecting += (s, e) => seen.Add("Disconnecting");
+			basic.Disconnected += (s, e) => seen.Add("Disconnected");
+			basic.Disposed += (s, e) => seen.Add("Disposed");
 
-        basic.Initialize();
-        Assert.True(basic.IsInitialized());
-        Assert.Equal((int)EventReturnConstants.EventResultOk, basic.Shutdown());
+			basic.Initialize();
+			Assert.True(basic.IsInitialized());
+			Assert.Equal((int)EventReturnConstants.EventResultOk, basic.Shutdown());
 
-        Assert.True(basic.Disconnect());
-        Assert.Equal(new[] { "Disconnecting", "Disconnected", "Disposed" }, seen);
-        Assert.False(basic.IsInitialized());
-    }
+			Assert.True(basic.Disconnect());
+			Assert.Equal(new[] { "Disconnecting", "Disconnected", "Disposed" }, seen);
+			Assert.False(basic.IsInitialized());
+		}
+	}
 }

@@ -2,26 +2,29 @@ using System.Collections.Generic;
 using FendaLin.Basic;
 using Xunit;
 
-public class TraceTests
+namespace FendaLin.Basic.Tests
 {
-    [Fact]
-    public void TraceRaisesDebugTraceWithTheLibrarysLines()
-    {
-        using (var basic = new BasicNoUIObj())
-        {
-            basic.Initialize();
-            var lines = new List<string>();
-            basic.DebugTrace += (s, e) => lines.Add(e.Text);
+	public class TraceTests
+	{
+		[Fact]
+		public void TraceRaisesDebugTraceWithTheLibrarysLines()
+		{
+			using (var basic = new BasicNoUIObj())
+			{
+				basic.Initialize();
+				var lines = new List<string>();
+				basic.DebugTrace += (s, e) => lines.Add(e.Text);
 
-            basic.Trace(TraceConstants.All);
-            basic.Evaluate("x");
+				basic.Trace(TraceConstants.All);
+				basic.Evaluate("x");
 
-            Assert.Contains(lines, l => l.Contains("Evaluate"));
-            lines.Clear();
-            basic.Trace(TraceConstants.None);
-            basic.Evaluate("x");
-            Assert.Empty(lines);
-            basic.Disconnect();
-        }
-    }
+				Assert.Contains(lines, l => l.Contains("Evaluate"));
+				lines.Clear();
+				basic.Trace(TraceConstants.None);
+				basic.Evaluate("x");
+				Assert.Empty(lines);
+				basic.Disconnect();
+			}
+		}
+	}
 }

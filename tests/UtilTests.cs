@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using FendaLin.Basic;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace FendaLin.Basic.Tests
@@ -61,6 +62,20 @@ namespace FendaLin.Basic.Tests
 			ApplicationException failed = Assert.Throws<ApplicationException>(() => Util.Decrypt64("secret", "not base 64!"));
 			Assert.Equal("Decrypt64 failed.", failed.Message);
 			Assert.Null(Util.Decode64("not base 64!"));
+		}
+
+		[Fact]
+		public void ParseJsonGivesDynamicObjectsAndArrays()
+		{
+			dynamic obj = Util.ParseJson("{\"name\": \"basic\", \"size\": 3}");
+			Assert.Equal("basic", (string)obj.name);
+			Assert.Equal(3, (int)obj.size);
+
+			dynamic array = Util.ParseJson("[1, \"two\"]");
+			Assert.Equal(2, (int)array.Count);
+			Assert.Equal("two", (string)array[1]);
+
+			Assert.ThrowsAny<JsonException>(() => Util.ParseJson("{\"name\": "));
 		}
 
 		/// <summary>
