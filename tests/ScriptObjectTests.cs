@@ -16,20 +16,8 @@ namespace FendaLin.Basic.Tests
 	}
 
 	/// <summary>J4: call into script objects.</summary>
-	public class ScriptObjectTests : IDisposable
+	public class ScriptObjectTests : TempFolder
 	{
-		private readonly string dir = Path.Combine(Path.GetTempPath(), "ScriptObjectTests-" + Guid.NewGuid().ToString("N"));
-
-		public ScriptObjectTests()
-		{
-			Directory.CreateDirectory(dir);
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(dir, true);
-		}
-
 		private string Module(string name, string code)
 		{
 			string path = Path.Combine(dir, name);

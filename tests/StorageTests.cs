@@ -8,20 +8,8 @@ using Xunit;
 namespace FendaLin.Basic.Tests
 {
 	/// <summary>J6: keep scripts in storage.</summary>
-	public class StorageTests : IDisposable
+	public class StorageTests : TempFolder
 	{
-		private readonly string dir = Path.Combine(Path.GetTempPath(), "StorageTests-" + Guid.NewGuid().ToString("N"));
-
-		public StorageTests()
-		{
-			Directory.CreateDirectory(dir);
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(dir, true);
-		}
-
 		private class Store : IVirtualFileSystem
 		{
 			public Dictionary<string, string> Files = new Dictionary<string, string>();

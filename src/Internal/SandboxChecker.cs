@@ -103,53 +103,24 @@ namespace FendaLin.Basic.Internal
 		/// </summary>
 		public bool IsDynamicAllowed(Type type, string name)
 		{
-			if (!enabled)
-				return true;
 			string key = (type == null ? "" : type.AssemblyQualifiedName) + "|" + name;
-			bool allowed;
-			if (dynamicCache.TryGetValue(key, out allowed))
-				return allowed;
-
-			if (type == null)
+			return Cached(dynamicCache, key, () =>
 			{
-				if (initData != null && initData.ContainsKey(name))
-					allowed = Convert.ToBoolean(initData[name]);
-				else
-					allowed = rules.AllowBuiltin(name);
-			}
-			else if (IsFreeType(type))
-				allowed = true;
-			else
-			{
+				if (type == null)
+					return initData != null && initData.ContainsKey(name) ? Convert.ToBoolean(initData[name]) : rules.AllowBuiltin(name);
+				if (IsFreeType(type))
+					return true;
 				MemberInfo[] members = type.GetMember(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.IgnoreCase);
-				allowed = false;
-				foreach (MemberInfo member in members)
-				{
-					if (IsMemberAllowed(type, member))
-					{
-						allowed = true;
-						break;
-					}
-				}
 				if (members.Length == 0)
-					allowed = IsTypeAllowed(type) && RulesFor(type).AllowBuiltin(name);
-			}
-			dynamicCache[key] = allowed;
-			return allowed;
+					return IsTypeAllowed(type) && RulesFor(type).AllowBuiltin(name);
+				return Array.Exists(members, member => IsMemberAllowed(type, member));
+			});
 		}
 
 		public bool IsMemberAllowed(Type type, MemberInfo memberInfo)
 		{
-			if (!enabled)
-				return true;
-			bool allowed;
-			KeyValuePair<Type, MemberInfo> key = new KeyValuePair<Type, MemberInfo>(type, memberInfo);
-			if (memberCache.TryGetValue(key, out allowed))
-				return allowed;
-
-			allowed = IsFreeType(type) || (IsTypeAllowed(type) && RulesFor(type).AllowMember(type, memberInfo));
-			memberCache[key] = allowed;
-			return allowed;
+			return Cached(memberCache, new KeyValuePair<Type, MemberInfo>(type, memberInfo),
+				() => IsFreeType(type) || (IsTypeAllowed(type) && RulesFor(type).AllowMember(type, memberInfo)));
 		}
 
 		/// <summary>
@@ -157,27 +128,26 @@ namespace FendaLin.Basic.Internal
 		/// </summary>
 		public bool IsResultAllowed(Type type)
 		{
-			if (!enabled)
-				return true;
-			bool allowed;
-			if (resultCache.TryGetValue(type, out allowed))
-				return allowed;
-
-			allowed = type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || IsTypeAllowed(type);
-			resultCache[type] = allowed;
-			return allowed;
+			return Cached(resultCache, type,
+				() => type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || IsTypeAllowed(type));
 		}
 
 		public bool IsTypeAllowed(Type type)
 		{
+			return Cached(typeCache, type, () => IsFreeType(type) || RulesFor(type).AllowType(type));
+		}
+
+		/// <summary>
+		/// Without the sandbox everything is allowed; otherwise each answer is decided once and kept
+		/// until FlushCaches.
+		/// </summary>
+		private bool Cached<TKey>(Dictionary<TKey, bool> cache, TKey key, Func<bool> decide)
+		{
 			if (!enabled)
 				return true;
 			bool allowed;
-			if (typeCache.TryGetValue(type, out allowed))
-				return allowed;
-
-			allowed = IsFreeType(type) || RulesFor(type).AllowType(type);
-			typeCache[type] = allowed;
+			if (!cache.TryGetValue(key, out allowed))
+				cache[key] = allowed = decide();
 			return allowed;
 		}
 
