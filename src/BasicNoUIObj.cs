@@ -927,7 +927,10 @@ namespace FendaLin.Basic
     private void OnKillTimerTick(object sender, EventArgs e)
     {
       if (!InEvent)
+      {
         _ibasicThread_.Kill();
+        ((System.Windows.Forms.Timer)sender).Dispose();
+      }
     }
 
     [Description("Create an object that can invoke a module sub or function.")]
@@ -1039,7 +1042,7 @@ namespace FendaLin.Basic
         if (controlUnit == null) controlUnit = new CodeUnit.Internal.BasicObject(engine, this);
 
         bool isIde = (this is IBasicIde);
-        // Connect can fail without throwing. On failure the engine and control unit are dropped
+        // Connect can fail without throwing. On failure the engine and control unit are released
         // and the error text is kept, so later calls report why initialization stopped instead of
         // the component failing at design time.
         bool okay = controlUnit.Connect(isIde, IsInDesignMode(), secretId);
@@ -1047,6 +1050,9 @@ namespace FendaLin.Basic
         if (!okay)
         {
           _initIncompleteMsg_ = engine.GetErrorMessage();
+          controlUnit.Dispose();
+          engine.Detach();
+          engine.Release();
           engine = null;
           controlUnit = null;
           // Returning here leaves _initialized_ false, so Initialize can be tried again, and it
@@ -1466,7 +1472,7 @@ namespace FendaLin.Basic
       {
         case (Int32)EventReturnConstants.EventResultPending:
           // Shutdown is pending, so a 100 ms timer keeps trying to kill the thread until no event
-          // is active. This timer is never stored, so nothing here stops or disposes it.
+          // is active. The tick that kills the thread disposes the timer.
           System.Windows.Forms.Timer timer2 = new System.Windows.Forms.Timer();
           timer2.Interval = 100;
           timer2.Enabled = true;
@@ -1654,6 +1660,9 @@ namespace FendaLin.Basic
               case EventCode.DebugPrint:
                 OnDebugPrint(new Classic.TextEventArgs((string)parms[0]));
                 break;
+              case EventCode.DialogIdle:
+                OnDialogIdle(new EventArgs());
+                break;
               case EventCode.Disconnected:
                 OnDisconnected(new EventArgs());
                 break;
@@ -1834,7 +1843,8 @@ namespace FendaLin.Basic
         // a null engine.
         using (new Internal.TracingScope(engine, true))
         {
-          if (engine != null)
+          // Shutdown and Disconnect need the host, which only Initialize sets.
+          if (engine != null && host != null)
           {
             // The flag is set before Disconnect runs, so Disconnect does not call Dispose back.
             _disposed_ = true;

@@ -95,7 +95,7 @@ namespace FendaLin.Basic
                 int idx = _helpfile == null ? -1 : _helpfile.IndexOf('#');
                 if (idx != -1)
                 {
-                    _helpcontext = int.Parse(_helpfile.Substring(idx + 1),CultureInfo.InvariantCulture);
+                    int.TryParse(_helpfile.Substring(idx + 1), NumberStyles.Integer, CultureInfo.InvariantCulture, out _helpcontext);
                     _helpfile = _helpfile.Substring(0, idx);
                 }
                 _scode = ce == null ? Marshal.GetHRForException(loc) : ce.ErrorCode;
@@ -108,6 +108,10 @@ namespace FendaLin.Basic
                 if ((sc & 0xffff) == sc)
                 {
                     _number = (ushort)sc;
+                }
+                else
+                {
+                    _number = (int)sc;
                 }
 
                 idx = _description.IndexOf('\r');

@@ -123,6 +123,8 @@ namespace FendaLin.Basic
 						((IDisposable)o).Dispose();
 					}
 				});
+				// A background worker lets the process exit even when this object is never disposed.
+				_th_.IsBackground = true;
 				// The constructor blocks here until the worker has signalled that it is ready.
 				_th_.Start();
 				ready.WaitOne();
@@ -189,8 +191,8 @@ namespace FendaLin.Basic
 		public void PostAction(Action<BasicNoUIObj> action, Action<System.Exception> completed = null)
 		{
 			// The caller's context is captured here, before queuing, because completed is posted
-			// back to it; if the caller has no context this is null.
-			var sc = SynchronizationContext.Current;
+			// back to it; a caller with no context gets the default one, which posts to the pool.
+			var sc = SynchronizationContext.Current ?? new SynchronizationContext();
 			Post(delegate(object state)
 			{
 				System.Exception exception = null;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using FendaLin.Basic;
 using Xunit;
 
@@ -22,6 +23,17 @@ namespace FendaLin.Basic.Tests
 			Assert.True(basic.Disconnect());
 			Assert.Equal(new[] { "Disconnecting", "Disconnected", "Disposed" }, seen);
 			Assert.False(basic.IsInitialized());
+		}
+
+		[Fact]
+		public void ComponentOfAContainerIsDisposedUninitialized()
+		{
+			var container = new Container();
+			var basic = new BasicNoUIObj(container);
+			bool disposed = false;
+			basic.Disposed += (s, e) => disposed = true;
+			container.Dispose();
+			Assert.True(disposed);
 		}
 	}
 }

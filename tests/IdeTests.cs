@@ -100,6 +100,8 @@ namespace FendaLin.Basic.Tests
 				ide.FileMRU = new[] { "a.bas", "b.bas", "c.bas", "d.bas" };
 				ide.CreateOverlappedWindow();
 				Assert.Equal(new[] { "a.bas", "b.bas", "c.bas", "d.bas", "", "" }, ide.FileMRU);
+				ide.FileMRU = new[] { "e.bas" };
+				Assert.Equal(new[] { "e.bas", "", "", "", "", "" }, ide.FileMRU);
 			}
 		}
 

@@ -87,13 +87,16 @@ namespace FendaLin.Basic.Tests
 			{
 				BasicThread basicThread = new BasicThread();
 				int workerId = 0;
+				bool background = false;
 				basicThread.SendAction(basic =>
 				{
 					basic.Initialize();
 					basic.Assign("x", "2");
 					workerId = Thread.CurrentThread.ManagedThreadId;
+					background = Thread.CurrentThread.IsBackground;
 				});
 				Assert.NotEqual(0, workerId);
+				Assert.True(background, "a worker left undisposed would keep the process alive");
 				Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, workerId);
 				int sentId = 0;
 				basicThread.Send(state => sentId = Thread.CurrentThread.ManagedThreadId, null);
@@ -101,8 +104,8 @@ namespace FendaLin.Basic.Tests
 				Assert.Equal("sent", Assert.Throws<InvalidOperationException>(() =>
 					basicThread.SendAction(basic => { throw new InvalidOperationException("sent"); })).Message);
 
-				// The completion comes back through the caller's context (here the thread pool).
-				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+				// The completion comes back through the caller's context; this thread has none, so
+				// it comes on the thread pool.
 				using (ManualResetEvent done = new ManualResetEvent(false))
 				{
 					string value = null;

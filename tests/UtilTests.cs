@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using FendaLin.Basic;
+using Microsoft.Win32;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -95,9 +96,15 @@ namespace FendaLin.Basic.Tests
 			{
 				Assert.Equal("eA==", InFreshDomain(library, bin));
 				Assert.StartsWith("Can't find ww10_64.dll in " + empty, InFreshDomain(library, empty));
+
+				// "@key\value" reads the folder from the registry; a machine-wide entry counts too.
+				using (RegistryKey key = Registry.LocalMachine.CreateSubKey("@" + Path.GetFileName(library)))
+					key.SetValue("Dir", empty);
+				Assert.StartsWith("Can't find ww10_64.dll in " + empty, InFreshDomain(library, "@" + Path.GetFileName(library) + "\\Dir"));
 			}
 			finally
 			{
+				Registry.LocalMachine.DeleteSubKeyTree("@" + Path.GetFileName(library), false);
 				Directory.Delete(library, true);
 			}
 		}

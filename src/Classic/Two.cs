@@ -205,12 +205,10 @@ namespace FendaLin.Basic.Classic
             ToolStripMenuItem miparent = mainMenuStrip.Items[j] as ToolStripMenuItem;
             if (miparent != null)
             {
-              // Inserts at index i, the item's position in the built menu, not at j. The merge
-              // indices only decide whether the insert happens.
               if (miparent.MergeIndex > temp.MergeIndex)
               {
                 // insert before merge index
-                mainMenuStrip.Items.Insert(i, temp);
+                mainMenuStrip.Items.Insert(j, temp);
                 temp = null;
                 break;
               }

@@ -126,7 +126,7 @@ namespace FendaLin.Basic.Internal
       int i = regpath.LastIndexOf('\\');
       string name = regpath.Substring(0, i);
       string value = regpath.Substring(i + 1);
-      // The per-user hive is read first and wins. HKEY_CLASSES_ROOT is only a fallback.
+      // The per-user hive is read first and wins. HKEY_LOCAL_MACHINE is only a fallback.
       using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(name))
       {
         if (rk != null)
@@ -137,7 +137,7 @@ namespace FendaLin.Basic.Internal
       }
       if(s==null)
       {
-        using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(name))
+        using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(name))
         {
           if (rk != null)
           {

@@ -607,7 +607,7 @@ namespace FendaLin.Basic.Internal {
          if (firstConnect) {
             firstConnect = false;
             if (tracePipe == null && IsTraceEnabled()) {
-               tracePipe = new NamedPipeClientStream(".", "FendaLin.Basic.Trace", PipeDirection.InOut, PipeOptions.None, System.Security.Principal.TokenImpersonationLevel.Delegation);
+               tracePipe = new NamedPipeClientStream(".", "FendaLin.Basic.Trace", PipeDirection.InOut, PipeOptions.None, System.Security.Principal.TokenImpersonationLevel.Identification);
                try {
                   // A zero timeout fails at once when no listener is waiting, so tracing never
                   // blocks the engine.
@@ -920,6 +920,8 @@ namespace FendaLin.Basic.Internal {
                      showResultFn = null;
                      isEnabledFn = null; 
                      traceFn = null; 
+                     errorFn = null;
+                     shutdownFn = null;
                      NativeMethods.FreeLibrary(hModule);
                      hModule = IntPtr.Zero;
                      trace = FormatTrace(" ", null, "*DllUnloaded \"" + dllPath + "\" ComObjectCount=" + comObjectCount);

@@ -375,7 +375,7 @@ namespace FendaLin.Basic.MC {
 			// Slot 0 must be null or a string[] when the handler returns, because any other value
 			// fails the cast. For example, {"A","B"} yields "A" and "B" each followed by
 			// Environment.NewLine. An empty array gives an empty string, not null.
-			object[] x = _fire.Fire(EventCode.GetAssemblyNames, new object[] { "" });
+			object[] x = _fire.Fire(EventCode.GetAssemblyNames, new object[] { null });
 			if(x[0] == null)
 				return null;
 			var sb = new System.Text.StringBuilder();

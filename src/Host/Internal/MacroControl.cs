@@ -1393,9 +1393,10 @@ namespace FendaLin.Basic.MC.Internal
                 case PropCode.FileMRU:
                     string[] mru = (string[])newvalue;
                     EnsureWindow();
-                    // Entries are sent last to first, one message each.
+                    // Entries are sent last to first, one message each; those the array lacks go
+                    // empty.
                     for (int i = GetInt(1268); i >= 1; i--)
-                        SendText(1279, mru[i - 1]);
+                        SendText(1279, i <= mru.Length ? mru[i - 1] : "");
                     return;
 
                 case PropCode.Font:
