@@ -1021,7 +1021,7 @@ namespace FendaLin.Basic
       engine.TraceNamedValue("*Assembly", GetTheRealType().Assembly.FullName);
       Assembly netUtilAssembly = Internal.NativeLoader.GetNetUtilAssembly();
       engine.TraceNamedValue("*NetUtilAssembly", netUtilAssembly == null ? "(none)" : netUtilAssembly.FullName);
-      engine.TraceNamedValue("*DllVersion", controlUnit == null ? "(none)" : controlUnit.CurrentModuleName);
+      engine.TraceNamedValue("*DllVersion", controlUnit == null ? "(none)" : controlUnit.EngineVersion);
       engine.TraceNamedValue("*ThreadId", Thread.CurrentThread.ManagedThreadId);
       engine.TraceNamedValue("*DomainId", AppDomain.CurrentDomain.Id);
       engine.TraceNamedValue("*DomainName", AppDomain.CurrentDomain.FriendlyName);

@@ -75,9 +75,9 @@ namespace FendaLin.Basic {
       string GetMacroCaption(string macro);
       string GetMacroCode(string macro);
       string SetMacroCode(string macro, string code);
-      string GetLanguage();
+      string GetMacroFile();
 
-	  bool IsReady();
+	  bool IsDisconnecting();
 	  bool IsRunning();
 	  bool IsMenuModal();
 

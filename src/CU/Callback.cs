@@ -144,7 +144,7 @@ namespace FendaLin.Basic.CU
         public string GetTarget( /* ScriptEngine */ object codeUnit )
         {
             Marshal.ReleaseComObject( codeUnit );
-            return _target.GetLanguage();
+            return _target.GetMacroFile();
         }
         [DispId( 15 )]
         public string WriteMacro( /* ScriptEngine */ object codeUnit, /* string */ string fileName, /* string */ string code )
@@ -347,7 +347,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
             return InvokeMethod( "CreateHandlers", prefix, pobj.DispatchObject );
         }
 
-        public bool LegacyFlag
+        public bool EditOnly
         {
             // Special command 46 reads the flag when given a zero argument, and a non-zero result
             // counts as true. The setter passes 1 or 0.
@@ -420,15 +420,15 @@ namespace FendaLin.Basic.CodeUnit.Internal
             get { return (int)GetMappedProperty( "StackDepth" ); }
             set { SetMappedProperty( "StackDepth", value ); }
         }
-        public bool SpecialFlagState
+        public bool Synchronized
         {
             // Command 18 reads the state and command 17 writes it. Here any non-zero value counts
-            // as set, while SpecialFlagLevel below only counts 2. Setting this to true writes 1,
-            // which SpecialFlagLevel then reads as false.
+            // as set, while SynchronizedEdit below only counts 2. Setting this to true writes 1,
+            // which SynchronizedEdit then reads as false.
             get { return ( (IntPtr)SpecialCommand( 18 ) ).ToInt32() != 0; }
             set { SpecialCommand( 17, new IntPtr( value ? 1 : 0 ) ); }
         }
-        public bool SpecialFlagLevel
+        public bool SynchronizedEdit
         {
             get { return ( (IntPtr)SpecialCommand( 18 ) ).ToInt32() == 2; }
             set { SpecialCommand( 17, new IntPtr( value ? 2 : 0 ) ); }

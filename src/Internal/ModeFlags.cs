@@ -4,27 +4,26 @@ using FendaLin.Basic.Internal;
 namespace FendaLin.Basic.Internal
 {
    /// <summary>
-   /// Callback message codes, also reused as Connect kinds. FireEvent maps ModeOne, ModeTwo,
-   /// ModeThree, ModeFive and ModeSix; codes 4 and 7 are matched there as literals.
+   /// Callback message codes: the Notify kinds that FireEvent maps to events.
    /// </summary>
    internal class ModeFlags
       {
    #region CallBack message codes
 
    	/// <summary>internal reference</summary>
-      public const int ModeOne = 1;
+      public const int Begin = 1;
    	/// <summary>internal reference</summary>
-      public const int ModeTwo = 2;
+      public const int End = 2;
    	/// <summary>internal reference</summary>
-      public const int ModeThree = 3;
+      public const int Pause = 3;
    	/// <summary>internal reference</summary>
-      public const int ModeFour = 4;
+      public const int Resume = 4;
    	/// <summary>internal reference</summary>
-      public const int ModeFive = 5;
+      public const int ErrorLog = 5;
    	/// <summary>internal reference</summary>
-      public const int ModeSix = 6;
+      public const int ModalDialogOpen = 6;
    	/// <summary>internal reference</summary>
-      public const int ModeSeven = 7;
+      public const int ModalDialogClose = 7;
    #endregion CallBack message codes
       }
 

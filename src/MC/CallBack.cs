@@ -243,7 +243,7 @@ namespace FendaLin.Basic.MC {
 		public bool OverrideMenuCommand(int cmdId) {
 			// When the host reports ready, no event is raised and false is returned. Otherwise
 			// slot 1 is never read, so the result is true whenever the event fires.
-			if(_host.IsReady()) return false;
+			if(_host.IsDisconnecting()) return false;
 			_fire.Fire(EventCode.OverrideMenuCommand, new object[] { (CommandConstants) cmdId, false });
 			return true;
 		}

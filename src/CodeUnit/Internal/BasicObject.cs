@@ -94,7 +94,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
          else if (s [0] != '|')
             return s;
 
-         string fileName = GetLanguage ();
+         string fileName = GetMacroFile ();
 
          if (prefix && (! string.IsNullOrEmpty (s)))
             fileName += s;
@@ -113,12 +113,11 @@ namespace FendaLin.Basic.CodeUnit.Internal
 	      if (IsRunning ())
             return false;
 
-			NativeLoader gateway = nativeLoader;
-			// Design mode takes precedence over iside. In design mode the secret is not passed to
-			// the engine; Guid.Empty is sent instead.
-			int kind = design ? ModeFlags.ModeOne : iside ? ModeFlags.ModeThree : ModeFlags.ModeTwo;
+			// Design mode (kind 1) takes precedence over iside (kind 3, else 2). In design mode the
+			// secret is not passed to the engine; Guid.Empty is sent instead.
+			int kind = design ? 1 : iside ? 3 : 2;
 			 
-         engine = gateway.OpenComObject (kind, design ? Guid.Empty : secret);
+         engine = nativeLoader.OpenComObject (kind, design ? Guid.Empty : secret);
          if (engine == null)
             return false;
 
@@ -260,7 +259,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
          return ! pending && ! eventMode && eventHasOccurred;
          }
 
-      public string CurrentModuleName {get {return engine.Version;}}
+      public string EngineVersion {get {return engine.Version;}}
 
       /// <summary>Strip the checksum from one file name.</summary>
       private string StripChecksum (string fileName)
@@ -307,31 +306,31 @@ namespace FendaLin.Basic.CodeUnit.Internal
                fire.Fire (EventCode.ErrorAlert);
                break;
 
-            case ModeFlags.ModeFive:
+            case ModeFlags.ErrorLog:
                fire.Fire(EventCode.ErrorLog, ((int) engine.SpecialCommand(12)));
                break;
 
-            case ModeFlags.ModeOne:
+            case ModeFlags.Begin:
                fire.Fire (EventCode.Begin);
                break;
 
-            case ModeFlags.ModeTwo:
+            case ModeFlags.End:
                fire.Fire (EventCode.End);
                break;
 
-            case ModeFlags.ModeThree:
+            case ModeFlags.Pause:
                fire.Fire (EventCode.Pause);
                break;
 
-            case 4: // continue
+            case ModeFlags.Resume:
                fire.Fire (EventCode.Resume);
                break;
 
-            case ModeFlags.ModeSix:
+            case ModeFlags.ModalDialogOpen:
                fire.Fire (EventCode.ModalDialog, true);
                break;
 
-            case 7:
+            case ModeFlags.ModalDialogClose:
                fire.Fire (EventCode.ModalDialog,false);
                break;
 
@@ -477,7 +476,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
       /// <summary>
       /// internal GetMacroFile method.
       /// </summary>
-      public string GetLanguage ()
+      public string GetMacroFile ()
          {
          // The current file name is fetched lazily from the engine and cached until the FileName
          // setter or event 23 resets it.
@@ -486,7 +485,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
          return currentFileName;
          }
 
-      public bool IsReady ()
+      public bool IsDisconnecting ()
          {
 	      return disconnecting;
 	      }
@@ -724,7 +723,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
                break;
 
             case MethCode.SyntaxCheck:
-               return engine.CheckSyntax (GetLanguage ());
+               return engine.CheckSyntax (GetMacroFile ());
    
             case MethCode.UnloadModule:
                value = engine.UnloadMacro (ResolveName ((string) parms[0]));
@@ -781,10 +780,10 @@ namespace FendaLin.Basic.CodeUnit.Internal
                return changed;
 
    	      case PropCode.Code:
-               return engine.GetMacroCode (GetLanguage());
+               return engine.GetMacroCode (GetMacroFile());
 
             case PropCode.EditOnly:
-               return engine.LegacyFlag;
+               return engine.EditOnly;
 
             case PropCode.Error:
                // A fresh Error is built when none is stored. Null is returned when its text is
@@ -810,7 +809,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
                return fileMruLimit;
                
    	      case PropCode.FileName:
-               return GetLanguage ();
+               return GetMacroFile ();
 
             case PropCode.FileTools:
                return fileTools;
@@ -837,10 +836,10 @@ namespace FendaLin.Basic.CodeUnit.Internal
                return ToIcon(engine.SpecialCommand(9));
 
             case PropCode.Synchronized:
-               return engine.SpecialFlagState;
+               return engine.Synchronized;
 
             case PropCode.SynchronizedEdit:
-               return engine.SpecialFlagLevel;
+               return engine.SynchronizedEdit;
 
             case PropCode.TaskbarIcon:
                return ToIcon(engine.SpecialCommand(3));
@@ -900,7 +899,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
                break;
 
    	      case PropCode.Code:
-			      engine.SetMacroCode (GetLanguage(), (string) newvalue);
+			      engine.SetMacroCode (GetMacroFile(), (string) newvalue);
    	         break;
 
    	      case PropCode.DesignModeVisible:
@@ -912,7 +911,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
                break;
 
             case PropCode.EditOnly:
-               engine.LegacyFlag = (Boolean) newvalue;
+               engine.EditOnly = (Boolean) newvalue;
                break;
 
    	      case PropCode.FileDir:
@@ -939,7 +938,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
                
    	      case PropCode.FileName:
                currentFileName =  (string) newvalue;
-               engine.TouchMacro (GetLanguage());
+               engine.TouchMacro (GetMacroFile());
                break;
 
             case PropCode.LargeIcon:
@@ -967,11 +966,11 @@ namespace FendaLin.Basic.CodeUnit.Internal
                break;
 
             case PropCode.Synchronized:
-               engine.SpecialFlagState = (Boolean) newvalue;
+               engine.Synchronized = (Boolean) newvalue;
                break;
 
             case PropCode.SynchronizedEdit:
-               engine.SpecialFlagLevel = (Boolean) newvalue;
+               engine.SynchronizedEdit = (Boolean) newvalue;
                break;
 
             case PropCode.TaskbarIcon:

@@ -784,25 +784,25 @@ namespace FendaLin.Basic.MC.Internal
                 case 0:
                     fire.Fire(EventCode.ErrorAlert);
                     break;
-                case 5:
+                case ModeFlags.ErrorLog:
                     fire.Fire(EventCode.ErrorLog, GetInt(1555));
                     break;
-                case 1:
+                case ModeFlags.Begin:
                     fire.Fire(EventCode.Begin);
                     break;
-                case 2:
+                case ModeFlags.End:
                     fire.Fire(EventCode.End);
                     break;
-                case 3:
+                case ModeFlags.Pause:
                     fire.Fire(EventCode.Pause);
                     break;
-                case 4:
+                case ModeFlags.Resume:
                     fire.Fire(EventCode.Resume);
                     break;
-                case 6:
+                case ModeFlags.ModalDialogOpen:
                     fire.Fire(EventCode.ModalDialog, true);
                     break;
-                case 7:
+                case ModeFlags.ModalDialogClose:
                     fire.Fire(EventCode.ModalDialog, false);
                     break;
                 case 8:
@@ -880,12 +880,12 @@ namespace FendaLin.Basic.MC.Internal
             return null;
         }
 
-        public string GetLanguage()
+        public string GetMacroFile()
         {
             return null;
         }
 
-        public bool IsReady()
+        public bool IsDisconnecting()
         {
             return disconnecting;
         }
