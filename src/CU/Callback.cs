@@ -351,7 +351,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
         {
             // Special command 46 reads the flag when given a zero argument, and a non-zero result
             // counts as true. The setter passes 1 or 0.
-            get { return ( (IntPtr)SpecialCommand( 46 ) ).ToInt32() != 0; }
+            get { return SpecialCommand( 46 ).ToInt32() != 0; }
             set { SpecialCommand( 46, new IntPtr( value ? 1 : 0 ) ); }
         }
 
@@ -425,12 +425,12 @@ namespace FendaLin.Basic.CodeUnit.Internal
             // Command 18 reads the state and command 17 writes it. Here any non-zero value counts
             // as set, while SynchronizedEdit below only counts 2. Setting this to true writes 1,
             // which SynchronizedEdit then reads as false.
-            get { return ( (IntPtr)SpecialCommand( 18 ) ).ToInt32() != 0; }
+            get { return SpecialCommand( 18 ).ToInt32() != 0; }
             set { SpecialCommand( 17, new IntPtr( value ? 1 : 0 ) ); }
         }
         public bool SynchronizedEdit
         {
-            get { return ( (IntPtr)SpecialCommand( 18 ) ).ToInt32() == 2; }
+            get { return SpecialCommand( 18 ).ToInt32() == 2; }
             set { SpecialCommand( 17, new IntPtr( value ? 2 : 0 ) ); }
         }
         public string Version

@@ -75,8 +75,8 @@ namespace FendaLin.Basic.Internal
     private NativeLoader _loader;
 
     /// <summary>
-    /// Suppression lasts while the scope is alive. Nested scopes all reset it to false on the first
-    /// Dispose, because it is a flag and not a count.
+    /// Suppression lasts while the scope is alive. The loader counts nested scopes, so tracing
+    /// resumes only when the last one is disposed.
     /// </summary>
     public LoaderScope(NativeLoader loader)
     {

@@ -28,7 +28,7 @@ namespace FendaLin.Basic.Internal {
       private delegate void IconsFn(int create, ref Guid secretguid, ref Guid actionguid, ref Guid platformguid, IntPtr hIconLarge, IntPtr hIconSmall, IntPtr hIconTaskbar, IntPtr pNetUtil);
       private delegate int ExecuteFn(int ifunc, [  MarshalAs(UnmanagedType.LPWStr)]  String password, [  MarshalAs(UnmanagedType.LPWStr)]  String data, [  MarshalAs(UnmanagedType.BStr)]  ref String result);
       private delegate int GetModeFn();
-      private delegate void SetModeFn(int ignore);
+      private delegate void SetModeFn(int mode);
 
       // STATIC VARIABLES
       static int loadCount;
@@ -107,23 +107,23 @@ namespace FendaLin.Basic.Internal {
                bufferCount++;
                loadTime = DateTime.Now;
 
-               String[] pathactions = {
+               String[] searchDirs = {
                   Util.GetDllDir(),
                   BasicHelpers.GetAppDirectory(),
                   BasicHelpers.GetInstallPath("redist\\"),
                   BasicHelpers.GetAllUsersPath("e")
                };
 
-               foreach (String path in pathactions) {
+               foreach (String path in searchDirs) {
                   if (path != null && path.Length > 0) {
                      dllPath = path + sDllName;
                      if (IntPtr.Size == 8) {
                         // While loading the 64-bit library, error mode 0x8001 keeps Windows from
                         // showing a dialog for a missing or unreadable file; the previous mode is
                         // restored right after.
-                        uint dwFlags = NativeMethods.SetErrorMode(0x8001u); // SEM_NOOPENFILEERRORBOX | SEM_FAILCRITICALERRORS
+                        uint previousErrorMode = NativeMethods.SetErrorMode(0x8001u); // SEM_NOOPENFILEERRORBOX | SEM_FAILCRITICALERRORS
                         hModule = NativeMethods.LoadLibrary(dllPath);
-                        NativeMethods.SetErrorMode(dwFlags);
+                        NativeMethods.SetErrorMode(previousErrorMode);
                      }
                      else {
                         hModule = NativeMethods.LoadLibrary(dllPath);
@@ -148,9 +148,9 @@ namespace FendaLin.Basic.Internal {
                   // The error message lists the first non-empty folder among the library folder
                   // and the application folder. DirectoryInfo.GetFiles throws if that folder does
                   // not exist.
-                  string s = pathactions[0];
+                  string s = searchDirs[0];
                   if (String.IsNullOrEmpty(s)) {
-                     s = pathactions[1];
+                     s = searchDirs[1];
                   }
                   StringBuilder msg = new StringBuilder();
                   msg.Append("Can't find ");
@@ -170,7 +170,7 @@ namespace FendaLin.Basic.Internal {
 
                Trace(FormatTrace(" ", null, "*DllLoaded \"" + dllPath + "\""));
                bufferCount--;
-               string[] anames = {
+               string[] exportNames = {
                   BasicHelpers.Decode("Bw4NBAo4LDY2KBJiZg=="),
                   BasicHelpers.Decode("BBUYBxwxOTkhZGUQZmA="),
                   BasicHelpers.Decode("HA0AHw4hKys5Lw0hLiIiKyAVNCQXZg=="),
@@ -186,20 +186,20 @@ namespace FendaLin.Basic.Internal {
                   BasicHelpers.Decode("BQwPBhI+LykXISI+JBdg"),
                   BasicHelpers.Decode("BQwPBhowGSs3PSQiZBdk")
                };
-               IntPtr[] pointers = new IntPtr[anames.Length];
+               IntPtr[] pointers = new IntPtr[exportNames.Length];
 
                // Load the functions
-               for (int i = 0; i < anames.Length; i++) {
+               for (int i = 0; i < exportNames.Length; i++) {
                   if (IntPtr.Size == 8) {
                      // On 64-bit only, each export name loses its first character and everything
                      // from '@' on. For example "_Name@12" becomes "Name", because 64-bit exports
                      // carry no stdcall decoration.
-                     anames[i] = anames[i].Substring(1); // Remove prefix
-                     anames[i] = anames[i].Split('@')[0]; // Remove  '@' and everything after the symbol      
+                     exportNames[i] = exportNames[i].Substring(1); // Remove prefix
+                     exportNames[i] = exportNames[i].Split('@')[0]; // Remove  '@' and everything after the symbol      
                   }
                   // A missing export leaves a zero pointer; its delegate stays null, and every
                   // caller checks for null before calling.
-                  pointers[i] = NativeMethods.GetProcAddress(hModule, anames[i]);
+                  pointers[i] = NativeMethods.GetProcAddress(hModule, exportNames[i]);
                }
 
                // Assign the functions   
@@ -278,8 +278,8 @@ namespace FendaLin.Basic.Internal {
          comObjectCount += delta;
 
          if (ownertype != null) {
-            using (TracingScope proc = BeginTrace(TraceConstants.Internal)) {
-               if (proc.Tracing) {
+            using (TracingScope scope = BeginTrace(TraceConstants.Internal)) {
+               if (scope.Tracing) {
                   string s = ownertype.Name + ((delta > 0) ? ".New" : ".Dispose");
 
                   OpenScope(s);
@@ -301,7 +301,7 @@ namespace FendaLin.Basic.Internal {
          // The temporary instance raises loadCount so the count stays above zero during the native
          // call.
          using (new NativeLoader(null)) {
-            return ((int)executeFn(ifunc, password, data, ref result) != 0);
+            return (executeFn(ifunc, password, data, ref result) != 0);
          }
       }
 
@@ -414,7 +414,7 @@ namespace FendaLin.Basic.Internal {
       public static bool PersistedMode {
          // With no library loaded, the last saved value is read and written, so the mode can be
          // set before the first load.
-         get { return getModeFn == null ? savedMode : ((int)getModeFn()) != 0; }
+         get { return getModeFn == null ? savedMode : getModeFn() != 0; }
          set { if (setModeFn != null) { setModeFn(value ? 1 : 0); } else { savedMode = value; } }
       }
 
@@ -450,7 +450,7 @@ namespace FendaLin.Basic.Internal {
       unsafe Assembly LoadNetUtilAssembly(ref byte[] netutildata) {
          // The assembly is read only once; resource 40 is queried for its size first, then copied
          // into a pinned buffer of that size.
-         if ((netUtilAssembly == null) && (netUtilAssembly == null) && (readResourceFn != null)) {
+         if ((netUtilAssembly == null) && (readResourceFn != null)) {
             int resnum = 40;
             UInt32 cb = readResourceFn(resnum, null);
             if (cb > 0) {
@@ -991,9 +991,9 @@ namespace FendaLin.Basic.Internal {
                loader.TrackComObject(ownerType, -1);
                // The field is cleared before Release, so a second Dispose cannot release the same
                // reference twice.
-               NativeLoader oz = loader;
+               NativeLoader released = loader;
                loader = null;
-               oz.Release();
+               released.Release();
             }
          }
          base.Dispose(disposing);

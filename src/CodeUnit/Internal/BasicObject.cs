@@ -60,12 +60,12 @@ namespace FendaLin.Basic.CodeUnit.Internal
       /// Splits on spaces, drops empty entries and adds each name as an "Imports" extension. A null
       /// string adds nothing, and the result is always true.
       /// </summary>
-      private bool AddImports (string importsx)
+      private bool AddImports (string imports)
          {
-         if (importsx != null)
+         if (imports != null)
             {
-            string[] imports = importsx.Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string import in imports)
+            string[] names = imports.Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string import in names)
                engine.AddExtension("Imports " + import.Trim (), null);
             }
 
@@ -156,10 +156,10 @@ namespace FendaLin.Basic.CodeUnit.Internal
 			   {
             // The field is cleared before RemoveExtensions and Dispose, so reentrant callbacks
             // already see the engine as not running.
-            ScriptEngine tempSupport = engine; // disable IsRunning
+            ScriptEngine released = engine; // disable IsRunning
             engine = null;
-            tempSupport.RemoveExtensions ("{Disconnect}");
-            tempSupport.Dispose ();
+            released.RemoveExtensions ("{Disconnect}");
+            released.Dispose ();
             }
 
          // The callback is disposed even when no engine was open. After that, this object cannot
@@ -196,10 +196,10 @@ namespace FendaLin.Basic.CodeUnit.Internal
 
          // Disconnected is fired, and the engine is released, only when execution actually ended.
          // Otherwise only Disconnecting was fired.
-         bool disconnect = EndExecution ();
+         bool ended = EndExecution ();
          bool disconnected = false;
 
-         if (disconnect)
+         if (ended)
             {
             eventSink.Fire (EventCode.Disconnected);
             ReleaseEngine ();
@@ -236,7 +236,7 @@ namespace FendaLin.Basic.CodeUnit.Internal
          return hicon;
          }
 
-      public bool IsRunning2
+      public bool IsCorrectThread
          {
          get { return engine.IsCorrectThread; }
          }
@@ -247,16 +247,16 @@ namespace FendaLin.Basic.CodeUnit.Internal
       /// </summary>
       private bool EndExecution ()
          {
-         ScriptEngine support = engine;
+         ScriptEngine current = engine;
 
-         support.IsRunning = false;
-         bool pending = support.IsRunning;
-         bool eventMode = support.IsEvaluating;
-         bool eventHasOccurred;
+         current.IsRunning = false;
+         bool stillRunning = current.IsRunning;
+         bool evaluating = current.IsEvaluating;
+         bool shutDown;
 
-         eventHasOccurred = support.Shutdown ();
+         shutDown = current.Shutdown ();
 
-         return ! pending && ! eventMode && eventHasOccurred;
+         return ! stillRunning && ! evaluating && shutDown;
          }
 
       public string EngineVersion {get {return engine.Version;}}
@@ -432,12 +432,12 @@ namespace FendaLin.Basic.CodeUnit.Internal
 
          if (fileName.StartsWith ("?") || (i + 1 < fileName.Length && fileName[i + 1] == '*'))
             {
-            object[] results = eventSink.Fire(EventCode.WriteMacro, fileName, code);
+            eventSink.Fire(EventCode.WriteMacro, fileName, code);
 
             return null;
             }
 
-         string fileNameReturn = null;
+         string errorMessage = null;
 
          try
             {
@@ -467,10 +467,10 @@ namespace FendaLin.Basic.CodeUnit.Internal
 
          catch (Exception e)
             {
-            fileNameReturn = e.Message;
+            errorMessage = e.Message;
             }
 
-         return fileNameReturn;
+         return errorMessage;
          }
 
       /// <summary>
@@ -558,31 +558,31 @@ namespace FendaLin.Basic.CodeUnit.Internal
             case MethCode.AddExtension:
                // Any change to extensions invalidates the sandbox's cached decisions.
                sandbox.FlushCaches ();
-               using (ComObjectAdapter safeArray = new ComObjectAdapter (parms[1]))
-                  value = engine.AddExtension (ResolveName ((string) parms[0], true), safeArray);
+               using (ComObjectAdapter adapter = new ComObjectAdapter (parms[1]))
+                  value = engine.AddExtension (ResolveName ((string) parms[0], true), adapter);
                break;
 
             case MethCode.AddExtensionObject:
                {
-               object value2 = engine.CreateBox (parms[1]);
+               object box = engine.CreateBox (parms[1]);
                // CreateBox wraps the object for the engine. The adapter holds the box until
                // AddExtension returns.
-               using (ComObjectAdapter safeArray = new ComObjectAdapter (value2)) // Keep the object alive a little longer
-                  value = engine.AddExtension (ResolveName ((string) parms[0], true), safeArray);
+               using (ComObjectAdapter adapter = new ComObjectAdapter (box)) // Keep the object alive a little longer
+                  value = engine.AddExtension (ResolveName ((string) parms[0], true), adapter);
                }
                break;
 
             case MethCode.AddExtensionObjectWithEvents:
                {
-               object value2 = engine.CreateBox (parms[1]);
-               using (ComObjectAdapter safeArray = new ComObjectAdapter (value2)) // Keep the object alive a little longer
-                  value =engine.AddExtension ("{WithEvents}" + ResolveName ((string) parms[0], true), safeArray);
+               object box = engine.CreateBox (parms[1]);
+               using (ComObjectAdapter adapter = new ComObjectAdapter (box)) // Keep the object alive a little longer
+                  value =engine.AddExtension ("{WithEvents}" + ResolveName ((string) parms[0], true), adapter);
                }
                break;
 
             case MethCode.AddExtensionWithEvents:
-               using (ComObjectAdapter safeArray = new ComObjectAdapter (parms[1]))
-                 value =engine.AddExtension ("{WithEvents}" + ResolveName ((string) parms[0], true), safeArray);
+               using (ComObjectAdapter adapter = new ComObjectAdapter (parms[1]))
+                 value =engine.AddExtension ("{WithEvents}" + ResolveName ((string) parms[0], true), adapter);
                break;
 
             case MethCode.AddImports:
@@ -599,8 +599,8 @@ namespace FendaLin.Basic.CodeUnit.Internal
                Assembly assembly = parms[0] as Assembly;
                if (assembly != null)
                   {
-                  using (ComObjectAdapter safeArray = new ComObjectAdapter (assembly))
-                     value = engine.AddExtension ("#", safeArray);
+                  using (ComObjectAdapter adapter = new ComObjectAdapter (assembly))
+                     value = engine.AddExtension ("#", adapter);
 
                   if ((Boolean) value)
                      {
@@ -635,8 +635,8 @@ namespace FendaLin.Basic.CodeUnit.Internal
                break;
 
             case MethCode.CreateHandlers:
-               using (ComObjectAdapter safeArray = new ComObjectAdapter (parms[1]))
-				   value = Handlers.Convert (nativeLoader, AutomationObject.GetDispatchPointer (engine.CreateHandlers (ResolveName ((string) parms[0], true), safeArray)), eventSink);
+               using (ComObjectAdapter adapter = new ComObjectAdapter (parms[1]))
+				   value = Handlers.Convert (nativeLoader, AutomationObject.GetDispatchPointer (engine.CreateHandlers (ResolveName ((string) parms[0], true), adapter)), eventSink);
                break;
 
             case MethCode.CreateInstance:
@@ -998,8 +998,8 @@ namespace FendaLin.Basic.CodeUnit.Internal
                else
                   {
                   virtualFileSystemWrapper.VirtualFileSystem = virtualFileSystem;
-                  using (ComObjectAdapter safeArray = new ComObjectAdapter (virtualFileSystemWrapper))
-                     engine.SpecialCommand (40, safeArray.Pointer);
+                  using (ComObjectAdapter adapter = new ComObjectAdapter (virtualFileSystemWrapper))
+                     engine.SpecialCommand (40, adapter.Pointer);
                   }
 
                break;
