@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J16: an engine exposed to COM clients through ComBasicNoUIWrapper.</summary>
+	/// <summary>An engine exposed to COM clients through ComBasicNoUIWrapper.</summary>
 	public class ComTests
 	{
 		[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J7: report errors.</summary>
+	/// <summary>Report errors.</summary>
 	public class ErrorTests
 	{
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J3: evaluate and assign.</summary>
+	/// <summary>Evaluate and assign.</summary>
 	public class EvaluateTests
 	{
 		[Fact]

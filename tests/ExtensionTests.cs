@@ -8,7 +8,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J5: host objects and assemblies for scripts, and the sandbox rules that guard them.</summary>
+	/// <summary>Host objects and assemblies for scripts, and the sandbox rules that guard them.</summary>
 	public class ExtensionTests
 	{
 		/// <summary>Allows the types it is given, every member, and counts the questions asked of it.</summary>

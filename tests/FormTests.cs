@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J10: the engine's life tied to a host form (AttachToForm with Disconnecting).</summary>
+	/// <summary>The engine's life tied to a host form (AttachToForm with Disconnecting).</summary>
 	public class FormTests
 	{
 		/// <summary>Pumps the form's messages until the condition holds or 5 seconds pass.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J12 (IDE window), J13/J14 (licensed IDE control and its menus).</summary>
+	/// <summary>The IDE window, and the licensed IDE control and its menus.</summary>
 	public class IdeTests
 	{
 		[Fact]

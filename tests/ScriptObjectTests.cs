@@ -15,7 +15,7 @@ namespace FendaLin.Basic.Tests
 #pragma warning restore 67
 	}
 
-	/// <summary>J4: call into script objects.</summary>
+	/// <summary>Call into script objects.</summary>
 	public class ScriptObjectTests : TempFolder
 	{
 		private string Module(string name, string code)

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J6: keep scripts in storage.</summary>
+	/// <summary>Keep scripts in storage.</summary>
 	public class StorageTests : TempFolder
 	{
 		private class Store : IVirtualFileSystem

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J11: app sync messages and synchronising between instances.</summary>
+	/// <summary>App sync messages and synchronising between instances.</summary>
 	public class SyncTests
 	{
 		[Fact]

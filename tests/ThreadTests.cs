@@ -11,7 +11,7 @@ using Xunit.Sdk;
 
 namespace FendaLin.Basic.Tests
 {
-	/// <summary>J9: the engine on its own thread (BasicNoUIObj.BeginBasicThread, BasicThread).</summary>
+	/// <summary>The engine on its own thread (BasicNoUIObj.BeginBasicThread, BasicThread).</summary>
 	[TestCaseOrderer("FendaLin.Basic.Tests.ThreadTests+ByName", "FendaLin.Basic.Tests")]
 	public class ThreadTests
 	{

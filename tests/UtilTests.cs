@@ -25,7 +25,7 @@ namespace FendaLin.Basic.Tests
 		}
 	}
 
-	/// <summary>J15: the static utilities.</summary>
+	/// <summary>The static utilities.</summary>
 	public class UtilTests
 	{
 		private const string Text = "Grüße, world";
