@@ -40,7 +40,7 @@ namespace FendaLin.Basic
         private bool hostLoaded_ = false;
         private bool handleActive_ = false;
         private Guid secret_ = Guid.Empty;
-        private Hashtable hashtable_ = new();
+        private Hashtable eventHandlers_ = new();
         private Hashtable? properties_ = null;
         private int eventDepth_ = 0;
         private Assembly declaringAssembly;
@@ -171,11 +171,11 @@ namespace FendaLin.Basic
         {
             basic_!.TraceNamedValue("*Type", GetTheRealType().ToString());
             basic_.TraceNamedValue("*Assembly", GetTheRealType().Assembly.FullName!);
-            Assembly? assemblyNet = NativeLoader.GetNetUtilAssembly();
-            basic_.TraceNamedValue("*NetUtilAssembly", (assemblyNet == null) ? "(none)" : assemblyNet!.FullName!);
+            Assembly? netUtilAssembly = NativeLoader.GetNetUtilAssembly();
+            basic_.TraceNamedValue("*NetUtilAssembly", (netUtilAssembly == null) ? "(none)" : netUtilAssembly!.FullName!);
 
-            string assemblyDll = mc_!.ReadText(McVersionString)!;
-            basic_!.TraceNamedValue("*DllVersion", assemblyDll);
+            string dllVersion = mc_!.ReadText(McVersionString)!;
+            basic_!.TraceNamedValue("*DllVersion", dllVersion);
             basic_.TraceNamedValue("*ThreadId", Thread.CurrentThread.ManagedThreadId);
             basic_.TraceNamedValue("*DomainId", AppDomain.CurrentDomain.Id);
             basic_.TraceNamedValue("*DomainName", AppDomain.CurrentDomain.FriendlyName);
@@ -303,7 +303,7 @@ namespace FendaLin.Basic
         /// Handles WM_DESTROY. The message box appears only if the IDE was loaded, Disconnect has
         /// not run, and tracing is on.
         /// </summary>
-        private void CheckForTheRightEvent()
+        private void HandleWindowDestroy()
         {
             if (hostLoaded_ && basic_ != null && basic_.IsTraceEnabled())
             {
@@ -355,10 +355,10 @@ namespace FendaLin.Basic
         [Description("The active sheet changed.")]
         public event EventHandler<EventArgs>? ActiveSheetChange
         {
-            // Each event's handler chain is stored in hashtable_ under its EventCode. A missing
+            // Each event's handler chain is stored in eventHandlers_ under its EventCode. A missing
             // key reads as null, which Delegate.Combine and Delegate.Remove accept.
-            add { hashtable_![EventCode.ActiveSheetChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.ActiveSheetChange]!, value)!; }
-            remove { hashtable_![EventCode.ActiveSheetChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.ActiveSheetChange]!, value)!; }
+            add { eventHandlers_![EventCode.ActiveSheetChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.ActiveSheetChange]!, value)!; }
+            remove { eventHandlers_![EventCode.ActiveSheetChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.ActiveSheetChange]!, value)!; }
         }
 
         /// <summary>
@@ -368,8 +368,8 @@ namespace FendaLin.Basic
         [Description("Adjust the return type text for a method.")]
         public event EventHandler<AdjustReturnTypeEventArgs>? AdjustReturnType
         {
-            add { hashtable_![EventCode.AdjustReturnType] = (EventHandler<AdjustReturnTypeEventArgs>)Delegate.Combine((EventHandler<AdjustReturnTypeEventArgs>)hashtable_[EventCode.AdjustReturnType]!, value)!; }
-            remove { hashtable_![EventCode.AdjustReturnType] = (EventHandler<AdjustReturnTypeEventArgs>)Delegate.Remove((EventHandler<AdjustReturnTypeEventArgs>)hashtable_[EventCode.AdjustReturnType]!, value)!; }
+            add { eventHandlers_![EventCode.AdjustReturnType] = (EventHandler<AdjustReturnTypeEventArgs>)Delegate.Combine((EventHandler<AdjustReturnTypeEventArgs>)eventHandlers_[EventCode.AdjustReturnType]!, value)!; }
+            remove { eventHandlers_![EventCode.AdjustReturnType] = (EventHandler<AdjustReturnTypeEventArgs>)Delegate.Remove((EventHandler<AdjustReturnTypeEventArgs>)eventHandlers_[EventCode.AdjustReturnType]!, value)!; }
         }
 
         /// <summary>
@@ -379,8 +379,8 @@ namespace FendaLin.Basic
         [Description("Execution is beginning.")]
         public event EventHandler<EventArgs>? Begin
         {
-            add { hashtable_![EventCode.Begin] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Begin]!, value)!; }
-            remove { hashtable_![EventCode.Begin] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Begin]!, value)!; }
+            add { eventHandlers_![EventCode.Begin] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Begin]!, value)!; }
+            remove { eventHandlers_![EventCode.Begin] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Begin]!, value)!; }
         }
 
         /// <summary>
@@ -390,8 +390,8 @@ namespace FendaLin.Basic
         [Description("Macro/module text or caption has changed.")]
         public event EventHandler<EventArgs>? CaptionChange
         {
-            add { hashtable_![EventCode.CaptionChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.CaptionChange]!, value)!; }
-            remove { hashtable_![EventCode.CaptionChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.CaptionChange]!, value)!; }
+            add { eventHandlers_![EventCode.CaptionChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.CaptionChange]!, value)!; }
+            remove { eventHandlers_![EventCode.CaptionChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.CaptionChange]!, value)!; }
         }
 
         /// <summary>
@@ -401,8 +401,8 @@ namespace FendaLin.Basic
         [Description("Macro/module text or caption has changed.")]
         public event EventHandler<EventArgs>? Change
         {
-            add { hashtable_![EventCode.Change] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Change]!, value)!; }
-            remove { hashtable_![EventCode.Change] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Change]!, value)!; }
+            add { eventHandlers_![EventCode.Change] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Change]!, value)!; }
+            remove { eventHandlers_![EventCode.Change] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Change]!, value)!; }
         }
 
         /// <summary>
@@ -412,8 +412,8 @@ namespace FendaLin.Basic
         [Description("A sheet is being closed.")]
         public event EventHandler<CloseSheetEventArgs>? CloseSheet_
         {
-            add { hashtable_![EventCode.CloseSheet] = (EventHandler<CloseSheetEventArgs>)Delegate.Combine((EventHandler<CloseSheetEventArgs>)hashtable_[EventCode.CloseSheet]!, value)!; }
-            remove { hashtable_![EventCode.CloseSheet] = (EventHandler<CloseSheetEventArgs>)Delegate.Remove((EventHandler<CloseSheetEventArgs>)hashtable_[EventCode.CloseSheet]!, value)!; }
+            add { eventHandlers_![EventCode.CloseSheet] = (EventHandler<CloseSheetEventArgs>)Delegate.Combine((EventHandler<CloseSheetEventArgs>)eventHandlers_[EventCode.CloseSheet]!, value)!; }
+            remove { eventHandlers_![EventCode.CloseSheet] = (EventHandler<CloseSheetEventArgs>)Delegate.Remove((EventHandler<CloseSheetEventArgs>)eventHandlers_[EventCode.CloseSheet]!, value)!; }
         }
 
         /// <summary>
@@ -423,8 +423,8 @@ namespace FendaLin.Basic
         [Description("Clear the window where Debug.Print prints.")]
         public event EventHandler<EventArgs>? DebugClear
         {
-            add { hashtable_![EventCode.DebugClear] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.DebugClear]!, value)!; }
-            remove { hashtable_![EventCode.DebugClear] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.DebugClear]!, value)!; }
+            add { eventHandlers_![EventCode.DebugClear] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.DebugClear]!, value)!; }
+            remove { eventHandlers_![EventCode.DebugClear] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.DebugClear]!, value)!; }
         }
 
         /// <summary>
@@ -434,8 +434,8 @@ namespace FendaLin.Basic
         [Description("Debug.Print instruction text to be printed.")]
         public event EventHandler<TextEventArgs>? DebugPrint
         {
-            add { hashtable_![EventCode.DebugPrint] = (EventHandler<TextEventArgs>)Delegate.Combine((EventHandler<TextEventArgs>)hashtable_[EventCode.DebugPrint]!, value)!; }
-            remove { hashtable_![EventCode.DebugPrint] = (EventHandler<TextEventArgs>)Delegate.Remove((EventHandler<TextEventArgs>)hashtable_[EventCode.DebugPrint]!, value)!; }
+            add { eventHandlers_![EventCode.DebugPrint] = (EventHandler<TextEventArgs>)Delegate.Combine((EventHandler<TextEventArgs>)eventHandlers_[EventCode.DebugPrint]!, value)!; }
+            remove { eventHandlers_![EventCode.DebugPrint] = (EventHandler<TextEventArgs>)Delegate.Remove((EventHandler<TextEventArgs>)eventHandlers_[EventCode.DebugPrint]!, value)!; }
         }
 
         /// <summary>
@@ -445,8 +445,8 @@ namespace FendaLin.Basic
         [Description("The trace text to be printed.")]
         public event EventHandler<TextEventArgs>? DebugTrace
         {
-            add { hashtable_![EventCode.DebugTrace] = (EventHandler<TextEventArgs>)Delegate.Combine((EventHandler<TextEventArgs>)hashtable_[EventCode.DebugTrace]!, value)!; }
-            remove { hashtable_![EventCode.DebugTrace] = (EventHandler<TextEventArgs>)Delegate.Remove((EventHandler<TextEventArgs>)hashtable_[EventCode.DebugTrace]!, value)!; }
+            add { eventHandlers_![EventCode.DebugTrace] = (EventHandler<TextEventArgs>)Delegate.Combine((EventHandler<TextEventArgs>)eventHandlers_[EventCode.DebugTrace]!, value)!; }
+            remove { eventHandlers_![EventCode.DebugTrace] = (EventHandler<TextEventArgs>)Delegate.Remove((EventHandler<TextEventArgs>)eventHandlers_[EventCode.DebugTrace]!, value)!; }
         }
 
         /// <summary>
@@ -456,8 +456,8 @@ namespace FendaLin.Basic
         [Description("Do dialog idle processing.")]
         public event EventHandler<EventArgs>? DialogIdle
         {
-            add { hashtable_![EventCode.DialogIdle] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.DialogIdle]!, value)!; }
-            remove { hashtable_![EventCode.DialogIdle] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.DialogIdle]!, value)!; }
+            add { eventHandlers_![EventCode.DialogIdle] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.DialogIdle]!, value)!; }
+            remove { eventHandlers_![EventCode.DialogIdle] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.DialogIdle]!, value)!; }
         }
 
         /// <summary>
@@ -467,8 +467,8 @@ namespace FendaLin.Basic
         [Description("Disconnect has been called successfully.")]
         public event EventHandler<EventArgs>? Disconnected
         {
-            add { hashtable_![EventCode.Disconnected] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Disconnected]!, value)!; }
-            remove { hashtable_![EventCode.Disconnected] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Disconnected]!, value)!; }
+            add { eventHandlers_![EventCode.Disconnected] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Disconnected]!, value)!; }
+            remove { eventHandlers_![EventCode.Disconnected] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Disconnected]!, value)!; }
         }
 
         /// <summary>
@@ -478,8 +478,8 @@ namespace FendaLin.Basic
         [Description("Disconnect is being called.")]
         public event EventHandler<EventArgs>? Disconnecting
         {
-            add { hashtable_![EventCode.Disconnecting] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Disconnecting]!, value)!; }
-            remove { hashtable_![EventCode.Disconnecting] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Disconnecting]!, value)!; }
+            add { eventHandlers_![EventCode.Disconnecting] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Disconnecting]!, value)!; }
+            remove { eventHandlers_![EventCode.Disconnecting] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Disconnecting]!, value)!; }
         }
 
         /// <summary>
@@ -489,8 +489,8 @@ namespace FendaLin.Basic
         [Description("Call Application.DoEvents.")]
         public event EventHandler<EventArgs>? DoEvents
         {
-            add { hashtable_![EventCode.DoEvents] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.DoEvents]!, value)!; }
-            remove { hashtable_![EventCode.DoEvents] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.DoEvents]!, value)!; }
+            add { eventHandlers_![EventCode.DoEvents] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.DoEvents]!, value)!; }
+            remove { eventHandlers_![EventCode.DoEvents] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.DoEvents]!, value)!; }
         }
 
         /// <summary>
@@ -500,8 +500,8 @@ namespace FendaLin.Basic
         [Description("Execution is ending.")]
         public event EventHandler<EventArgs>? End
         {
-            add { hashtable_![EventCode.End] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.End]!, value)!; }
-            remove { hashtable_![EventCode.End] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.End]!, value)!; }
+            add { eventHandlers_![EventCode.End] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.End]!, value)!; }
+            remove { eventHandlers_![EventCode.End] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.End]!, value)!; }
         }
 
         /// <summary>
@@ -511,8 +511,8 @@ namespace FendaLin.Basic
         [Description("Enter design mode.")]
         public event EventHandler<DesignModeEventArgs>? EnterDesignMode
         {
-            add { hashtable_![EventCode.EnterDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Combine((EventHandler<DesignModeEventArgs>)hashtable_[EventCode.EnterDesignMode]!, value)!; }
-            remove { hashtable_![EventCode.EnterDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Remove((EventHandler<DesignModeEventArgs>)hashtable_[EventCode.EnterDesignMode]!, value)!; }
+            add { eventHandlers_![EventCode.EnterDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Combine((EventHandler<DesignModeEventArgs>)eventHandlers_[EventCode.EnterDesignMode]!, value)!; }
+            remove { eventHandlers_![EventCode.EnterDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Remove((EventHandler<DesignModeEventArgs>)eventHandlers_[EventCode.EnterDesignMode]!, value)!; }
         }
 
         /// <summary>
@@ -522,8 +522,8 @@ namespace FendaLin.Basic
         [Description("A syntax or run-time error has occurred.")]
         public event EventHandler<EventArgs>? ErrorAlert
         {
-            add { hashtable_![EventCode.ErrorAlert] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.ErrorAlert]!, value)!; }
-            remove { hashtable_![EventCode.ErrorAlert] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.ErrorAlert]!, value)!; }
+            add { eventHandlers_![EventCode.ErrorAlert] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.ErrorAlert]!, value)!; }
+            remove { eventHandlers_![EventCode.ErrorAlert] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.ErrorAlert]!, value)!; }
         }
 
         /// <summary>
@@ -533,8 +533,8 @@ namespace FendaLin.Basic
         [Description("A syntax error has occurred.")]
         public event EventHandler<ErrorLogEventArgs>? ErrorLog
         {
-            add { hashtable_![EventCode.ErrorLog] = (EventHandler<ErrorLogEventArgs>)Delegate.Combine((EventHandler<ErrorLogEventArgs>)hashtable_[EventCode.ErrorLog]!, value)!; }
-            remove { hashtable_![EventCode.ErrorLog] = (EventHandler<ErrorLogEventArgs>)Delegate.Remove((EventHandler<ErrorLogEventArgs>)hashtable_[EventCode.ErrorLog]!, value)!; }
+            add { eventHandlers_![EventCode.ErrorLog] = (EventHandler<ErrorLogEventArgs>)Delegate.Combine((EventHandler<ErrorLogEventArgs>)eventHandlers_[EventCode.ErrorLog]!, value)!; }
+            remove { eventHandlers_![EventCode.ErrorLog] = (EventHandler<ErrorLogEventArgs>)Delegate.Remove((EventHandler<ErrorLogEventArgs>)eventHandlers_[EventCode.ErrorLog]!, value)!; }
         }
 
         /// <summary>
@@ -544,8 +544,8 @@ namespace FendaLin.Basic
         [Description("The Exit item in the File menu was selected.")]
         public event EventHandler<EventArgs>? FileExit
         {
-            add { hashtable_![EventCode.FileExit] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.FileExit]!, value)!; }
-            remove { hashtable_![EventCode.FileExit] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.FileExit]!, value)!; }
+            add { eventHandlers_![EventCode.FileExit] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.FileExit]!, value)!; }
+            remove { eventHandlers_![EventCode.FileExit] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.FileExit]!, value)!; }
         }
 
         /// <summary>
@@ -555,8 +555,8 @@ namespace FendaLin.Basic
         [Description("File menu's MRU list has changed.")]
         public event EventHandler<EventArgs>? FileMRUChange
         {
-            add { hashtable_![EventCode.FileMRUChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.FileMRUChange]!, value)!; }
-            remove { hashtable_![EventCode.FileMRUChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.FileMRUChange]!, value)!; }
+            add { eventHandlers_![EventCode.FileMRUChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.FileMRUChange]!, value)!; }
+            remove { eventHandlers_![EventCode.FileMRUChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.FileMRUChange]!, value)!; }
         }
 
         /// <summary>
@@ -566,8 +566,8 @@ namespace FendaLin.Basic
         [Description("Font changed.")]
         public event EventHandler<EventArgs>? FontChanged
         {
-            add { hashtable_![EventCode.FontChanged] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.FontChanged]!, value)!; }
-            remove { hashtable_![EventCode.FontChanged] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.FontChanged]!, value)!; }
+            add { eventHandlers_![EventCode.FontChanged] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.FontChanged]!, value)!; }
+            remove { eventHandlers_![EventCode.FontChanged] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.FontChanged]!, value)!; }
         }
 
         /// <summary>
@@ -577,8 +577,8 @@ namespace FendaLin.Basic
         [Description("Get additional assembly names to show in the Edit|References dialog.")]
         public event EventHandler<GetAssemblyNamesEventArgs>? GetAssemblyNames
         {
-            add { hashtable_![EventCode.GetAssemblyNames] = (EventHandler<GetAssemblyNamesEventArgs>)Delegate.Combine((EventHandler<GetAssemblyNamesEventArgs>)hashtable_[EventCode.GetAssemblyNames]!, value)!; }
-            remove { hashtable_![EventCode.GetAssemblyNames] = (EventHandler<GetAssemblyNamesEventArgs>)Delegate.Remove((EventHandler<GetAssemblyNamesEventArgs>)hashtable_[EventCode.GetAssemblyNames]!, value)!; }
+            add { eventHandlers_![EventCode.GetAssemblyNames] = (EventHandler<GetAssemblyNamesEventArgs>)Delegate.Combine((EventHandler<GetAssemblyNamesEventArgs>)eventHandlers_[EventCode.GetAssemblyNames]!, value)!; }
+            remove { eventHandlers_![EventCode.GetAssemblyNames] = (EventHandler<GetAssemblyNamesEventArgs>)Delegate.Remove((EventHandler<GetAssemblyNamesEventArgs>)eventHandlers_[EventCode.GetAssemblyNames]!, value)!; }
         }
 
         /// <summary>
@@ -588,8 +588,8 @@ namespace FendaLin.Basic
         [Description("Gets a macro/module's caption.")]
         public event EventHandler<GetMacroCaptionEventArgs>? GetMacroCaption
         {
-            add { hashtable_![EventCode.GetMacroCaption] = (EventHandler<GetMacroCaptionEventArgs>)Delegate.Combine((EventHandler<GetMacroCaptionEventArgs>)hashtable_[EventCode.GetMacroCaption]!, value)!; }
-            remove { hashtable_![EventCode.GetMacroCaption] = (EventHandler<GetMacroCaptionEventArgs>)Delegate.Remove((EventHandler<GetMacroCaptionEventArgs>)hashtable_[EventCode.GetMacroCaption]!, value)!; }
+            add { eventHandlers_![EventCode.GetMacroCaption] = (EventHandler<GetMacroCaptionEventArgs>)Delegate.Combine((EventHandler<GetMacroCaptionEventArgs>)eventHandlers_[EventCode.GetMacroCaption]!, value)!; }
+            remove { eventHandlers_![EventCode.GetMacroCaption] = (EventHandler<GetMacroCaptionEventArgs>)Delegate.Remove((EventHandler<GetMacroCaptionEventArgs>)eventHandlers_[EventCode.GetMacroCaption]!, value)!; }
         }
 
         /// <summary>
@@ -599,8 +599,8 @@ namespace FendaLin.Basic
         [Description("Gets a macro/module name to open or save.")]
         public event EventHandler<GetMacroNameEventArgs>? GetMacroName
         {
-            add { hashtable_![EventCode.GetMacroName] = (EventHandler<GetMacroNameEventArgs>)Delegate.Combine((EventHandler<GetMacroNameEventArgs>)hashtable_[EventCode.GetMacroName]!, value)!; }
-            remove { hashtable_![EventCode.GetMacroName] = (EventHandler<GetMacroNameEventArgs>)Delegate.Remove((EventHandler<GetMacroNameEventArgs>)hashtable_[EventCode.GetMacroName]!, value)!; }
+            add { eventHandlers_![EventCode.GetMacroName] = (EventHandler<GetMacroNameEventArgs>)Delegate.Combine((EventHandler<GetMacroNameEventArgs>)eventHandlers_[EventCode.GetMacroName]!, value)!; }
+            remove { eventHandlers_![EventCode.GetMacroName] = (EventHandler<GetMacroNameEventArgs>)Delegate.Remove((EventHandler<GetMacroNameEventArgs>)eventHandlers_[EventCode.GetMacroName]!, value)!; }
         }
 
         /// <summary>
@@ -610,8 +610,8 @@ namespace FendaLin.Basic
         [Description("An unhandled error has occurred.")]
         public event EventHandler<EventArgs>? HandleError
         {
-            add { hashtable_![EventCode.HandleError] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.HandleError]!, value)!; }
-            remove { hashtable_![EventCode.HandleError] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.HandleError]!, value)!; }
+            add { eventHandlers_![EventCode.HandleError] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.HandleError]!, value)!; }
+            remove { eventHandlers_![EventCode.HandleError] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.HandleError]!, value)!; }
         }
 
         /// <summary>
@@ -621,8 +621,8 @@ namespace FendaLin.Basic
         [Description("Show help for text (if it is a language extension).")]
         public event EventHandler<HelpEventArgs>? Help
         {
-            add { hashtable_![EventCode.Help] = (EventHandler<HelpEventArgs>)Delegate.Combine((EventHandler<HelpEventArgs>)hashtable_[EventCode.Help]!, value)!; }
-            remove { hashtable_![EventCode.Help] = (EventHandler<HelpEventArgs>)Delegate.Remove((EventHandler<HelpEventArgs>)hashtable_[EventCode.Help]!, value)!; }
+            add { eventHandlers_![EventCode.Help] = (EventHandler<HelpEventArgs>)Delegate.Combine((EventHandler<HelpEventArgs>)eventHandlers_[EventCode.Help]!, value)!; }
+            remove { eventHandlers_![EventCode.Help] = (EventHandler<HelpEventArgs>)Delegate.Remove((EventHandler<HelpEventArgs>)eventHandlers_[EventCode.Help]!, value)!; }
         }
 
         /// <summary>
@@ -632,8 +632,8 @@ namespace FendaLin.Basic
         [Description("Debug text changed by an evaluation.")]
         public event EventHandler<IdeUpdateEventArgs>? IdeUpdate
         {
-            add { hashtable_![EventCode.IdeUpdate] = (EventHandler<IdeUpdateEventArgs>)Delegate.Combine((EventHandler<IdeUpdateEventArgs>)hashtable_[EventCode.IdeUpdate]!, value)!; }
-            remove { hashtable_![EventCode.IdeUpdate] = (EventHandler<IdeUpdateEventArgs>)Delegate.Remove((EventHandler<IdeUpdateEventArgs>)hashtable_[EventCode.IdeUpdate]!, value)!; }
+            add { eventHandlers_![EventCode.IdeUpdate] = (EventHandler<IdeUpdateEventArgs>)Delegate.Combine((EventHandler<IdeUpdateEventArgs>)eventHandlers_[EventCode.IdeUpdate]!, value)!; }
+            remove { eventHandlers_![EventCode.IdeUpdate] = (EventHandler<IdeUpdateEventArgs>)Delegate.Remove((EventHandler<IdeUpdateEventArgs>)eventHandlers_[EventCode.IdeUpdate]!, value)!; }
         }
 
         /// <summary>
@@ -643,8 +643,8 @@ namespace FendaLin.Basic
         [Description("Leave design mode.")]
         public event EventHandler<DesignModeEventArgs>? LeaveDesignMode
         {
-            add { hashtable_![EventCode.LeaveDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Combine((EventHandler<DesignModeEventArgs>)hashtable_[EventCode.LeaveDesignMode]!, value)!; }
-            remove { hashtable_![EventCode.LeaveDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Remove((EventHandler<DesignModeEventArgs>)hashtable_[EventCode.LeaveDesignMode]!, value)!; }
+            add { eventHandlers_![EventCode.LeaveDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Combine((EventHandler<DesignModeEventArgs>)eventHandlers_[EventCode.LeaveDesignMode]!, value)!; }
+            remove { eventHandlers_![EventCode.LeaveDesignMode] = (EventHandler<DesignModeEventArgs>)Delegate.Remove((EventHandler<DesignModeEventArgs>)eventHandlers_[EventCode.LeaveDesignMode]!, value)!; }
         }
 
         /// <summary>
@@ -654,8 +654,8 @@ namespace FendaLin.Basic
         [Description("A macro has been started or a module has been loaded.")]
         public event EventHandler<MacroEventArgs>? MacroBegin
         {
-            add { hashtable_![EventCode.MacroBegin] = (EventHandler<MacroEventArgs>)Delegate.Combine((EventHandler<MacroEventArgs>)hashtable_[EventCode.MacroBegin]!, value)!; }
-            remove { hashtable_![EventCode.MacroBegin] = (EventHandler<MacroEventArgs>)Delegate.Remove((EventHandler<MacroEventArgs>)hashtable_[EventCode.MacroBegin]!, value)!; }
+            add { eventHandlers_![EventCode.MacroBegin] = (EventHandler<MacroEventArgs>)Delegate.Combine((EventHandler<MacroEventArgs>)eventHandlers_[EventCode.MacroBegin]!, value)!; }
+            remove { eventHandlers_![EventCode.MacroBegin] = (EventHandler<MacroEventArgs>)Delegate.Remove((EventHandler<MacroEventArgs>)eventHandlers_[EventCode.MacroBegin]!, value)!; }
         }
 
         /// <summary>
@@ -665,8 +665,8 @@ namespace FendaLin.Basic
         [Description("A macro has been ended or a module has been unloaded.")]
         public event EventHandler<MacroEventArgs>? MacroEnd
         {
-            add { hashtable_![EventCode.MacroEnd] = (EventHandler<MacroEventArgs>)Delegate.Combine((EventHandler<MacroEventArgs>)hashtable_[EventCode.MacroEnd]!, value)!; }
-            remove { hashtable_![EventCode.MacroEnd] = (EventHandler<MacroEventArgs>)Delegate.Remove((EventHandler<MacroEventArgs>)hashtable_[EventCode.MacroEnd]!, value)!; }
+            add { eventHandlers_![EventCode.MacroEnd] = (EventHandler<MacroEventArgs>)Delegate.Combine((EventHandler<MacroEventArgs>)eventHandlers_[EventCode.MacroEnd]!, value)!; }
+            remove { eventHandlers_![EventCode.MacroEnd] = (EventHandler<MacroEventArgs>)Delegate.Remove((EventHandler<MacroEventArgs>)eventHandlers_[EventCode.MacroEnd]!, value)!; }
         }
 
         /// <summary>
@@ -676,8 +676,8 @@ namespace FendaLin.Basic
         [Description("Map a macro/module name.")]
         public event EventHandler<MapMacroNameEventArgs>? MapMacroName
         {
-            add { hashtable_![EventCode.MapMacroName] = (EventHandler<MapMacroNameEventArgs>)Delegate.Combine((EventHandler<MapMacroNameEventArgs>)hashtable_[EventCode.MapMacroName]!, value)!; }
-            remove { hashtable_![EventCode.MapMacroName] = (EventHandler<MapMacroNameEventArgs>)Delegate.Remove((EventHandler<MapMacroNameEventArgs>)hashtable_[EventCode.MapMacroName]!, value)!; }
+            add { eventHandlers_![EventCode.MapMacroName] = (EventHandler<MapMacroNameEventArgs>)Delegate.Combine((EventHandler<MapMacroNameEventArgs>)eventHandlers_[EventCode.MapMacroName]!, value)!; }
+            remove { eventHandlers_![EventCode.MapMacroName] = (EventHandler<MapMacroNameEventArgs>)Delegate.Remove((EventHandler<MapMacroNameEventArgs>)eventHandlers_[EventCode.MapMacroName]!, value)!; }
         }
 
         /// <summary>
@@ -687,8 +687,8 @@ namespace FendaLin.Basic
         [Description("One or more menu item's enabled state changed.")]
         public event EventHandler<EventArgs>? MenuCommandsEnableChanged
         {
-            add { hashtable_![EventCode.MenuCommandsEnableChanged] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.MenuCommandsEnableChanged]!, value)!; }
-            remove { hashtable_![EventCode.MenuCommandsEnableChanged] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.MenuCommandsEnableChanged]!, value)!; }
+            add { eventHandlers_![EventCode.MenuCommandsEnableChanged] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.MenuCommandsEnableChanged]!, value)!; }
+            remove { eventHandlers_![EventCode.MenuCommandsEnableChanged] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.MenuCommandsEnableChanged]!, value)!; }
         }
 
         /// <summary>
@@ -698,8 +698,8 @@ namespace FendaLin.Basic
         [Description("A modal dialog is about to be displayed or has been removed.")]
         public event EventHandler<ModalDialogEventArgs>? ModalDialog
         {
-            add { hashtable_![EventCode.ModalDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Combine((EventHandler<ModalDialogEventArgs>)hashtable_[EventCode.ModalDialog]!, value)!; }
-            remove { hashtable_![EventCode.ModalDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Remove((EventHandler<ModalDialogEventArgs>)hashtable_[EventCode.ModalDialog]!, value)!; }
+            add { eventHandlers_![EventCode.ModalDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Combine((EventHandler<ModalDialogEventArgs>)eventHandlers_[EventCode.ModalDialog]!, value)!; }
+            remove { eventHandlers_![EventCode.ModalDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Remove((EventHandler<ModalDialogEventArgs>)eventHandlers_[EventCode.ModalDialog]!, value)!; }
         }
 
         /// <summary>
@@ -709,8 +709,8 @@ namespace FendaLin.Basic
         [Description("A modal Ide dialog is about to be displayed or has been removed.")]
         public event EventHandler<ModalDialogEventArgs>? ModalIdeDialog
         {
-            add { hashtable_![EventCode.ModalIdeDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Combine((EventHandler<ModalDialogEventArgs>)hashtable_[EventCode.ModalIdeDialog]!, value)!; }
-            remove { hashtable_![EventCode.ModalIdeDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Remove((EventHandler<ModalDialogEventArgs>)hashtable_[EventCode.ModalIdeDialog]!, value)!; }
+            add { eventHandlers_![EventCode.ModalIdeDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Combine((EventHandler<ModalDialogEventArgs>)eventHandlers_[EventCode.ModalIdeDialog]!, value)!; }
+            remove { eventHandlers_![EventCode.ModalIdeDialog] = (EventHandler<ModalDialogEventArgs>)Delegate.Remove((EventHandler<ModalDialogEventArgs>)eventHandlers_[EventCode.ModalIdeDialog]!, value)!; }
         }
 
         /// <summary>
@@ -720,8 +720,8 @@ namespace FendaLin.Basic
         [Description("A new instance from an object or class module is being created.")]
         public event EventHandler<NewInstanceEventArgs>? NewInstance
         {
-            add { hashtable_![EventCode.NewInstance] = (EventHandler<NewInstanceEventArgs>)Delegate.Combine((EventHandler<NewInstanceEventArgs>)hashtable_[EventCode.NewInstance]!, value)!; }
-            remove { hashtable_![EventCode.NewInstance] = (EventHandler<NewInstanceEventArgs>)Delegate.Remove((EventHandler<NewInstanceEventArgs>)hashtable_[EventCode.NewInstance]!, value)!; }
+            add { eventHandlers_![EventCode.NewInstance] = (EventHandler<NewInstanceEventArgs>)Delegate.Combine((EventHandler<NewInstanceEventArgs>)eventHandlers_[EventCode.NewInstance]!, value)!; }
+            remove { eventHandlers_![EventCode.NewInstance] = (EventHandler<NewInstanceEventArgs>)Delegate.Remove((EventHandler<NewInstanceEventArgs>)eventHandlers_[EventCode.NewInstance]!, value)!; }
         }
 
         /// <summary>
@@ -731,8 +731,8 @@ namespace FendaLin.Basic
         [Description("A sheet has been opened.")]
         public event EventHandler<OpenSheetEventArgs>? OpenSheet
         {
-            add { hashtable_![EventCode.OpenSheet] = (EventHandler<OpenSheetEventArgs>)Delegate.Combine((EventHandler<OpenSheetEventArgs>)hashtable_[EventCode.OpenSheet]!, value)!; }
-            remove { hashtable_![EventCode.OpenSheet] = (EventHandler<OpenSheetEventArgs>)Delegate.Remove((EventHandler<OpenSheetEventArgs>)hashtable_[EventCode.OpenSheet]!, value)!; }
+            add { eventHandlers_![EventCode.OpenSheet] = (EventHandler<OpenSheetEventArgs>)Delegate.Combine((EventHandler<OpenSheetEventArgs>)eventHandlers_[EventCode.OpenSheet]!, value)!; }
+            remove { eventHandlers_![EventCode.OpenSheet] = (EventHandler<OpenSheetEventArgs>)Delegate.Remove((EventHandler<OpenSheetEventArgs>)eventHandlers_[EventCode.OpenSheet]!, value)!; }
         }
 
         /// <summary>
@@ -742,8 +742,8 @@ namespace FendaLin.Basic
         [Description("Override a menu command issued by the control.")]
         public event EventHandler<OverrideMenuCommandEventArgs>? OverrideMenuCommand
         {
-            add { hashtable_![EventCode.OverrideMenuCommand] = (EventHandler<OverrideMenuCommandEventArgs>)Delegate.Combine((EventHandler<OverrideMenuCommandEventArgs>)hashtable_[EventCode.OverrideMenuCommand]!, value)!; }
-            remove { hashtable_![EventCode.OverrideMenuCommand] = (EventHandler<OverrideMenuCommandEventArgs>)Delegate.Remove((EventHandler<OverrideMenuCommandEventArgs>)hashtable_[EventCode.OverrideMenuCommand]!, value)!; }
+            add { eventHandlers_![EventCode.OverrideMenuCommand] = (EventHandler<OverrideMenuCommandEventArgs>)Delegate.Combine((EventHandler<OverrideMenuCommandEventArgs>)eventHandlers_[EventCode.OverrideMenuCommand]!, value)!; }
+            remove { eventHandlers_![EventCode.OverrideMenuCommand] = (EventHandler<OverrideMenuCommandEventArgs>)Delegate.Remove((EventHandler<OverrideMenuCommandEventArgs>)eventHandlers_[EventCode.OverrideMenuCommand]!, value)!; }
         }
 
         /// <summary>
@@ -753,8 +753,8 @@ namespace FendaLin.Basic
         [Description("Override the window handle for a modal dialog.")]
         public event EventHandler<OverrideModalWindowOwnerEventArgs>? OverrideModalWindowOwner
         {
-            add { hashtable_![EventCode.OverrideModalWindowOwner] = (EventHandler<OverrideModalWindowOwnerEventArgs>)Delegate.Combine((EventHandler<OverrideModalWindowOwnerEventArgs>)hashtable_[EventCode.OverrideModalWindowOwner]!, value)!; }
-            remove { hashtable_![EventCode.OverrideModalWindowOwner] = (EventHandler<OverrideModalWindowOwnerEventArgs>)Delegate.Remove((EventHandler<OverrideModalWindowOwnerEventArgs>)hashtable_[EventCode.OverrideModalWindowOwner]!, value)!; }
+            add { eventHandlers_![EventCode.OverrideModalWindowOwner] = (EventHandler<OverrideModalWindowOwnerEventArgs>)Delegate.Combine((EventHandler<OverrideModalWindowOwnerEventArgs>)eventHandlers_[EventCode.OverrideModalWindowOwner]!, value)!; }
+            remove { eventHandlers_![EventCode.OverrideModalWindowOwner] = (EventHandler<OverrideModalWindowOwnerEventArgs>)Delegate.Remove((EventHandler<OverrideModalWindowOwnerEventArgs>)eventHandlers_[EventCode.OverrideModalWindowOwner]!, value)!; }
         }
 
         /// <summary>
@@ -764,8 +764,8 @@ namespace FendaLin.Basic
         [Description("Override how type lib help is shown.")]
         public event EventHandler<OverrideTypeLibHelpEventArgs>? OverrideTypeLibHelp
         {
-            add { hashtable_![EventCode.OverrideTypeLibHelp] = (EventHandler<OverrideTypeLibHelpEventArgs>)Delegate.Combine((EventHandler<OverrideTypeLibHelpEventArgs>)hashtable_[EventCode.OverrideTypeLibHelp]!, value)!; }
-            remove { hashtable_![EventCode.OverrideTypeLibHelp] = (EventHandler<OverrideTypeLibHelpEventArgs>)Delegate.Remove((EventHandler<OverrideTypeLibHelpEventArgs>)hashtable_[EventCode.OverrideTypeLibHelp]!, value)!; }
+            add { eventHandlers_![EventCode.OverrideTypeLibHelp] = (EventHandler<OverrideTypeLibHelpEventArgs>)Delegate.Combine((EventHandler<OverrideTypeLibHelpEventArgs>)eventHandlers_[EventCode.OverrideTypeLibHelp]!, value)!; }
+            remove { eventHandlers_![EventCode.OverrideTypeLibHelp] = (EventHandler<OverrideTypeLibHelpEventArgs>)Delegate.Remove((EventHandler<OverrideTypeLibHelpEventArgs>)eventHandlers_[EventCode.OverrideTypeLibHelp]!, value)!; }
         }
 
         /// <summary>
@@ -775,8 +775,8 @@ namespace FendaLin.Basic
         [Description("An object module's properties need to be parsed.")]
         public event EventHandler<ParsePropertiesEventArgs>? ParseProperties
         {
-            add { hashtable_![EventCode.ParseProperties] = (EventHandler<ParsePropertiesEventArgs>)Delegate.Combine((EventHandler<ParsePropertiesEventArgs>)hashtable_[EventCode.ParseProperties]!, value)!; }
-            remove { hashtable_![EventCode.ParseProperties] = (EventHandler<ParsePropertiesEventArgs>)Delegate.Remove((EventHandler<ParsePropertiesEventArgs>)hashtable_[EventCode.ParseProperties]!, value)!; }
+            add { eventHandlers_![EventCode.ParseProperties] = (EventHandler<ParsePropertiesEventArgs>)Delegate.Combine((EventHandler<ParsePropertiesEventArgs>)eventHandlers_[EventCode.ParseProperties]!, value)!; }
+            remove { eventHandlers_![EventCode.ParseProperties] = (EventHandler<ParsePropertiesEventArgs>)Delegate.Remove((EventHandler<ParsePropertiesEventArgs>)eventHandlers_[EventCode.ParseProperties]!, value)!; }
         }
 
         /// <summary>
@@ -786,8 +786,8 @@ namespace FendaLin.Basic
         [Description("Execution is pausing.")]
         public event EventHandler<EventArgs>? Pause_
         {
-            add { hashtable_![EventCode.Pause] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Pause]!, value)!; }
-            remove { hashtable_![EventCode.Pause] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Pause]!, value)!; }
+            add { eventHandlers_![EventCode.Pause] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Pause]!, value)!; }
+            remove { eventHandlers_![EventCode.Pause] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Pause]!, value)!; }
         }
 
         /// <summary>
@@ -797,8 +797,8 @@ namespace FendaLin.Basic
         [Description("A pause is pending.")]
         public event EventHandler<EventArgs>? Pending
         {
-            add { hashtable_![EventCode.Pending] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Pending]!, value)!; }
-            remove { hashtable_![EventCode.Pending] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Pending]!, value)!; }
+            add { eventHandlers_![EventCode.Pending] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Pending]!, value)!; }
+            remove { eventHandlers_![EventCode.Pending] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Pending]!, value)!; }
         }
 
         /// <summary>
@@ -808,8 +808,8 @@ namespace FendaLin.Basic
         [Description("Read a macro/module from storage.")]
         public event EventHandler<ReadMacroEventArgs>? ReadMacro
         {
-            add { hashtable_![EventCode.ReadMacro] = (EventHandler<ReadMacroEventArgs>)Delegate.Combine((EventHandler<ReadMacroEventArgs>)hashtable_[EventCode.ReadMacro]!, value)!; }
-            remove { hashtable_![EventCode.ReadMacro] = (EventHandler<ReadMacroEventArgs>)Delegate.Remove((EventHandler<ReadMacroEventArgs>)hashtable_[EventCode.ReadMacro]!, value)!; }
+            add { eventHandlers_![EventCode.ReadMacro] = (EventHandler<ReadMacroEventArgs>)Delegate.Combine((EventHandler<ReadMacroEventArgs>)eventHandlers_[EventCode.ReadMacro]!, value)!; }
+            remove { eventHandlers_![EventCode.ReadMacro] = (EventHandler<ReadMacroEventArgs>)Delegate.Remove((EventHandler<ReadMacroEventArgs>)eventHandlers_[EventCode.ReadMacro]!, value)!; }
         }
 
         /// <summary>
@@ -819,8 +819,8 @@ namespace FendaLin.Basic
         [Description("The remote Basic Control/Object receives an app synchronizing message.")]
         public event EventHandler<ReceivedAppSyncMessageEventArgs>? ReceivedAppSyncMessage
         {
-            add { hashtable_![EventCode.ReceivedAppSyncMessage] = (EventHandler<ReceivedAppSyncMessageEventArgs>)Delegate.Combine((EventHandler<ReceivedAppSyncMessageEventArgs>)hashtable_[EventCode.ReceivedAppSyncMessage]!, value)!; }
-            remove { hashtable_![EventCode.ReceivedAppSyncMessage] = (EventHandler<ReceivedAppSyncMessageEventArgs>)Delegate.Remove((EventHandler<ReceivedAppSyncMessageEventArgs>)hashtable_[EventCode.ReceivedAppSyncMessage]!, value)!; }
+            add { eventHandlers_![EventCode.ReceivedAppSyncMessage] = (EventHandler<ReceivedAppSyncMessageEventArgs>)Delegate.Combine((EventHandler<ReceivedAppSyncMessageEventArgs>)eventHandlers_[EventCode.ReceivedAppSyncMessage]!, value)!; }
+            remove { eventHandlers_![EventCode.ReceivedAppSyncMessage] = (EventHandler<ReceivedAppSyncMessageEventArgs>)Delegate.Remove((EventHandler<ReceivedAppSyncMessageEventArgs>)eventHandlers_[EventCode.ReceivedAppSyncMessage]!, value)!; }
         }
 
         /// <summary>
@@ -830,8 +830,8 @@ namespace FendaLin.Basic
         [Description("Execution is resuming.")]
         public event EventHandler<EventArgs>? Resume
         {
-            add { hashtable_![EventCode.Resume] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.Resume]!, value)!; }
-            remove { hashtable_![EventCode.Resume] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.Resume]!, value)!; }
+            add { eventHandlers_![EventCode.Resume] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.Resume]!, value)!; }
+            remove { eventHandlers_![EventCode.Resume] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.Resume]!, value)!; }
         }
 
         /// <summary>
@@ -841,8 +841,8 @@ namespace FendaLin.Basic
         [Description("Selection changed.")]
         public event EventHandler<EventArgs>? SelChange
         {
-            add { hashtable_![EventCode.SelChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.SelChange]!, value)!; }
-            remove { hashtable_![EventCode.SelChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.SelChange]!, value)!; }
+            add { eventHandlers_![EventCode.SelChange] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.SelChange]!, value)!; }
+            remove { eventHandlers_![EventCode.SelChange] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.SelChange]!, value)!; }
         }
 
         /// <summary>
@@ -852,8 +852,8 @@ namespace FendaLin.Basic
         [Description("The form needs to be displayed.")]
         public event EventHandler<EventArgs>? ShowForm
         {
-            add { hashtable_![EventCode.ShowForm] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)hashtable_[EventCode.ShowForm]!, value)!; }
-            remove { hashtable_![EventCode.ShowForm] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)hashtable_[EventCode.ShowForm]!, value)!; }
+            add { eventHandlers_![EventCode.ShowForm] = (EventHandler<EventArgs>)Delegate.Combine((EventHandler<EventArgs>)eventHandlers_[EventCode.ShowForm]!, value)!; }
+            remove { eventHandlers_![EventCode.ShowForm] = (EventHandler<EventArgs>)Delegate.Remove((EventHandler<EventArgs>)eventHandlers_[EventCode.ShowForm]!, value)!; }
         }
 
         /// <summary>
@@ -863,8 +863,8 @@ namespace FendaLin.Basic
         [Description("(Special1)Print instruction text to be printed.")]
         public event EventHandler<TextEventArgs>? Special1Print
         {
-            add { hashtable_![EventCode.Special1Print] = (EventHandler<TextEventArgs>)Delegate.Combine((EventHandler<TextEventArgs>)hashtable_[EventCode.Special1Print]!, value)!; }
-            remove { hashtable_![EventCode.Special1Print] = (EventHandler<TextEventArgs>)Delegate.Remove((EventHandler<TextEventArgs>)hashtable_[EventCode.Special1Print]!, value)!; }
+            add { eventHandlers_![EventCode.Special1Print] = (EventHandler<TextEventArgs>)Delegate.Combine((EventHandler<TextEventArgs>)eventHandlers_[EventCode.Special1Print]!, value)!; }
+            remove { eventHandlers_![EventCode.Special1Print] = (EventHandler<TextEventArgs>)Delegate.Remove((EventHandler<TextEventArgs>)eventHandlers_[EventCode.Special1Print]!, value)!; }
         }
 
         /// <summary>
@@ -874,8 +874,8 @@ namespace FendaLin.Basic
         [Description("Show status bar text.")]
         public event EventHandler<StatusBarEventArgs>? StatusBar
         {
-            add { hashtable_![EventCode.StatusBar] = (EventHandler<StatusBarEventArgs>)Delegate.Combine((EventHandler<StatusBarEventArgs>)hashtable_[EventCode.StatusBar]!, value)!; }
-            remove { hashtable_![EventCode.StatusBar] = (EventHandler<StatusBarEventArgs>)Delegate.Remove((EventHandler<StatusBarEventArgs>)hashtable_[EventCode.StatusBar]!, value)!; }
+            add { eventHandlers_![EventCode.StatusBar] = (EventHandler<StatusBarEventArgs>)Delegate.Combine((EventHandler<StatusBarEventArgs>)eventHandlers_[EventCode.StatusBar]!, value)!; }
+            remove { eventHandlers_![EventCode.StatusBar] = (EventHandler<StatusBarEventArgs>)Delegate.Remove((EventHandler<StatusBarEventArgs>)eventHandlers_[EventCode.StatusBar]!, value)!; }
         }
 
         /// <summary>
@@ -885,8 +885,8 @@ namespace FendaLin.Basic
         [Description("The remote Basic Control/Object needs to Synchronize.")]
         public event EventHandler<SynchronizingEventArgs>? Synchronizing
         {
-            add { hashtable_![EventCode.Synchronizing] = (EventHandler<SynchronizingEventArgs>)Delegate.Combine((EventHandler<SynchronizingEventArgs>)hashtable_[EventCode.Synchronizing]!, value)!; }
-            remove { hashtable_![EventCode.Synchronizing] = (EventHandler<SynchronizingEventArgs>)Delegate.Remove((EventHandler<SynchronizingEventArgs>)hashtable_[EventCode.Synchronizing]!, value)!; }
+            add { eventHandlers_![EventCode.Synchronizing] = (EventHandler<SynchronizingEventArgs>)Delegate.Combine((EventHandler<SynchronizingEventArgs>)eventHandlers_[EventCode.Synchronizing]!, value)!; }
+            remove { eventHandlers_![EventCode.Synchronizing] = (EventHandler<SynchronizingEventArgs>)Delegate.Remove((EventHandler<SynchronizingEventArgs>)eventHandlers_[EventCode.Synchronizing]!, value)!; }
         }
 
         /// <summary>
@@ -896,8 +896,8 @@ namespace FendaLin.Basic
         [Description("An object module's properties need to be updated.")]
         public event EventHandler<UpdatePropertiesEventArgs>? UpdateProperties
         {
-            add { hashtable_![EventCode.UpdateProperties] = (EventHandler<UpdatePropertiesEventArgs>)Delegate.Combine((EventHandler<UpdatePropertiesEventArgs>)hashtable_[EventCode.UpdateProperties]!, value)!; }
-            remove { hashtable_![EventCode.UpdateProperties] = (EventHandler<UpdatePropertiesEventArgs>)Delegate.Remove((EventHandler<UpdatePropertiesEventArgs>)hashtable_[EventCode.UpdateProperties]!, value)!; }
+            add { eventHandlers_![EventCode.UpdateProperties] = (EventHandler<UpdatePropertiesEventArgs>)Delegate.Combine((EventHandler<UpdatePropertiesEventArgs>)eventHandlers_[EventCode.UpdateProperties]!, value)!; }
+            remove { eventHandlers_![EventCode.UpdateProperties] = (EventHandler<UpdatePropertiesEventArgs>)Delegate.Remove((EventHandler<UpdatePropertiesEventArgs>)eventHandlers_[EventCode.UpdateProperties]!, value)!; }
         }
 
         /// <summary>
@@ -907,8 +907,8 @@ namespace FendaLin.Basic
         [Description("Write a macro/module to storage.")]
         public event EventHandler<WriteMacroEventArgs>? WriteMacro
         {
-            add { hashtable_![EventCode.WriteMacro] = (EventHandler<WriteMacroEventArgs>)Delegate.Combine((EventHandler<WriteMacroEventArgs>)hashtable_[EventCode.WriteMacro]!, value)!; }
-            remove { hashtable_![EventCode.WriteMacro] = (EventHandler<WriteMacroEventArgs>)Delegate.Remove((EventHandler<WriteMacroEventArgs>)hashtable_[EventCode.WriteMacro]!, value)!; }
+            add { eventHandlers_![EventCode.WriteMacro] = (EventHandler<WriteMacroEventArgs>)Delegate.Combine((EventHandler<WriteMacroEventArgs>)eventHandlers_[EventCode.WriteMacro]!, value)!; }
+            remove { eventHandlers_![EventCode.WriteMacro] = (EventHandler<WriteMacroEventArgs>)Delegate.Remove((EventHandler<WriteMacroEventArgs>)eventHandlers_[EventCode.WriteMacro]!, value)!; }
         }
         #endregion
 
@@ -1754,7 +1754,7 @@ namespace FendaLin.Basic
         public SandboxRules SandboxRules
         {
             get { return (SandboxRules)PropGet(PropCode.SandboxRules)!; }
-            set { PropSet(PropCode.SandboxRules, (object)value); }
+            set { PropSet(PropCode.SandboxRules, value); }
         }
 
         /// <summary>
@@ -2186,11 +2186,11 @@ namespace FendaLin.Basic
 
             // Visits the bit values 1, 2, 4 and so on up to 0x1000, thirteen bits in all, and
             // handles each selected flag on its own.
-            for (int wa = 1; wa <= 0x1000; wa <<= 1)
+            for (int bit = 1; bit <= 0x1000; bit <<= 1)
             {
-                if (((int)category & wa) != 0)
+                if (((int)category & bit) != 0)
                 {
-                    PurgeCategory(form, (ManageConstants)wa);
+                    PurgeCategory(form, (ManageConstants)bit);
                 }
             }
 
@@ -2263,7 +2263,7 @@ namespace FendaLin.Basic
         /// </summary>
         void OnFormClosed(object? sender, FormClosedEventArgs e)
         {
-            bool disconnected = Disconnect();
+            Disconnect();
         }
 
         /// <summary>
@@ -2326,13 +2326,13 @@ namespace FendaLin.Basic
         {
             // A null result is turned into an ErrorException that carries the engine's current
             // Error, so callers never get null back.
-            var temp = (CallMethod(MethCode.CreateInstance, fileName) as Instance)!;
-            if (temp == null)
+            var instance = (CallMethod(MethCode.CreateInstance, fileName) as Instance)!;
+            if (instance == null)
             {
                 throw new ErrorException(Error);
             }
 
-            return temp;
+            return instance;
         }
 
         /// <summary>
@@ -2565,10 +2565,10 @@ namespace FendaLin.Basic
         [Description("Report an error generated by the Handler object.")]
         public bool ReportError(System.Exception err)
         {
-            var obj = err as ErrorException;
+            var errorException = err as ErrorException;
             // Any exception that is not an ErrorException is wrapped in a new Error, so the engine
             // always gets an Error object.
-            var error = (obj != null) ? obj!.Error : new Error(err, null);
+            var error = (errorException != null) ? errorException!.Error : new Error(err, null);
             return (bool)CallMethod(MethCode.ReportError, error)!;
         }
 
@@ -2701,7 +2701,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnActiveSheetChange(EventArgs e)
         {
-            if (hashtable_![EventCode.ActiveSheetChange] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.ActiveSheetChange] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2712,7 +2712,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnAdjustReturnType(AdjustReturnTypeEventArgs e)
         {
-            if (hashtable_![EventCode.AdjustReturnType] is EventHandler<AdjustReturnTypeEventArgs> handler)
+            if (eventHandlers_![EventCode.AdjustReturnType] is EventHandler<AdjustReturnTypeEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2723,7 +2723,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnBegin(EventArgs e)
         {
-            if (hashtable_![EventCode.Begin] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Begin] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2741,7 +2741,7 @@ namespace FendaLin.Basic
                 form.Text = (string)mc_!.GetProperty(PropCode.Caption)!;
             }
 
-            if (hashtable_![EventCode.CaptionChange] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.CaptionChange] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2752,7 +2752,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnChange(EventArgs e)
         {
-            if (hashtable_![EventCode.Change] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Change] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2763,7 +2763,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnCloseSheet(CloseSheetEventArgs e)
         {
-            if (hashtable_![EventCode.CloseSheet] is EventHandler<CloseSheetEventArgs> handler)
+            if (eventHandlers_![EventCode.CloseSheet] is EventHandler<CloseSheetEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2774,7 +2774,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDebugClear(EventArgs e)
         {
-            if (hashtable_![EventCode.DebugClear] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.DebugClear] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2785,7 +2785,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDebugPrint(TextEventArgs e)
         {
-            if (hashtable_![EventCode.DebugPrint] is EventHandler<TextEventArgs> handler)
+            if (eventHandlers_![EventCode.DebugPrint] is EventHandler<TextEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2796,7 +2796,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDebugTrace(TextEventArgs e)
         {
-            if (hashtable_![EventCode.DebugTrace] is EventHandler<TextEventArgs> handler)
+            if (eventHandlers_![EventCode.DebugTrace] is EventHandler<TextEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2813,7 +2813,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDialogIdle(EventArgs e)
         {
-            if (hashtable_![EventCode.DialogIdle] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.DialogIdle] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2824,7 +2824,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDisconnected(EventArgs e)
         {
-            if (hashtable_![EventCode.Disconnected] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Disconnected] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2835,7 +2835,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDisconnecting(EventArgs e)
         {
-            if (hashtable_![EventCode.Disconnecting] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Disconnecting] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2846,7 +2846,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDoEvents(EventArgs e)
         {
-            if (hashtable_![EventCode.DoEvents] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.DoEvents] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2864,7 +2864,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnEnd(EventArgs e)
         {
-            if (hashtable_![EventCode.End] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.End] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2875,7 +2875,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnEnterDesignMode(DesignModeEventArgs e)
         {
-            if (hashtable_![EventCode.EnterDesignMode] is EventHandler<DesignModeEventArgs> handler)
+            if (eventHandlers_![EventCode.EnterDesignMode] is EventHandler<DesignModeEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2886,7 +2886,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnErrorAlert(EventArgs e)
         {
-            if (hashtable_![EventCode.ErrorAlert] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.ErrorAlert] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2897,7 +2897,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnErrorLog(ErrorLogEventArgs e)
         {
-            if (hashtable_![EventCode.ErrorLog] is EventHandler<ErrorLogEventArgs> handler)
+            if (eventHandlers_![EventCode.ErrorLog] is EventHandler<ErrorLogEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2915,7 +2915,7 @@ namespace FendaLin.Basic
                 form.Close();
             }
 
-            else if (hashtable_![EventCode.FileExit] is EventHandler<EventArgs> handler)
+            else if (eventHandlers_![EventCode.FileExit] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2926,7 +2926,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnFileMRUChange(EventArgs e)
         {
-            if (hashtable_![EventCode.FileMRUChange] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.FileMRUChange] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2937,7 +2937,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnFontChanged(EventArgs e)
         {
-            if (hashtable_![EventCode.FontChanged] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.FontChanged] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2948,7 +2948,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnGetAssemblyNames(GetAssemblyNamesEventArgs e)
         {
-            if (hashtable_![EventCode.GetAssemblyNames] is EventHandler<GetAssemblyNamesEventArgs> handler)
+            if (eventHandlers_![EventCode.GetAssemblyNames] is EventHandler<GetAssemblyNamesEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2959,7 +2959,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnGetMacroCaption(GetMacroCaptionEventArgs e)
         {
-            if (hashtable_![EventCode.GetMacroCaption] is EventHandler<GetMacroCaptionEventArgs> handler)
+            if (eventHandlers_![EventCode.GetMacroCaption] is EventHandler<GetMacroCaptionEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2970,7 +2970,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnGetMacroName(GetMacroNameEventArgs e)
         {
-            if (hashtable_![EventCode.GetMacroName] is EventHandler<GetMacroNameEventArgs> handler)
+            if (eventHandlers_![EventCode.GetMacroName] is EventHandler<GetMacroNameEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2981,7 +2981,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnHandleError(EventArgs e)
         {
-            if (hashtable_![EventCode.HandleError] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.HandleError] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -2992,7 +2992,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnHelp(HelpEventArgs e)
         {
-            if (hashtable_![EventCode.Help] is EventHandler<HelpEventArgs> handler)
+            if (eventHandlers_![EventCode.Help] is EventHandler<HelpEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3003,7 +3003,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnIdeUpdate(IdeUpdateEventArgs e)
         {
-            if (hashtable_![EventCode.IdeUpdate] is EventHandler<IdeUpdateEventArgs> handler)
+            if (eventHandlers_![EventCode.IdeUpdate] is EventHandler<IdeUpdateEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3014,7 +3014,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnLeaveDesignMode(DesignModeEventArgs e)
         {
-            if (hashtable_![EventCode.LeaveDesignMode] is EventHandler<DesignModeEventArgs> handler)
+            if (eventHandlers_![EventCode.LeaveDesignMode] is EventHandler<DesignModeEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3025,7 +3025,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnMacroBegin(MacroEventArgs e)
         {
-            if (hashtable_![EventCode.MacroBegin] is EventHandler<MacroEventArgs> handler)
+            if (eventHandlers_![EventCode.MacroBegin] is EventHandler<MacroEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3036,7 +3036,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnMacroEnd(MacroEventArgs e)
         {
-            if (hashtable_![EventCode.MacroEnd] is EventHandler<MacroEventArgs> handler)
+            if (eventHandlers_![EventCode.MacroEnd] is EventHandler<MacroEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3047,7 +3047,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnMapMacroName(MapMacroNameEventArgs e)
         {
-            if (hashtable_![EventCode.MapMacroName] is EventHandler<MapMacroNameEventArgs> handler)
+            if (eventHandlers_![EventCode.MapMacroName] is EventHandler<MapMacroNameEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3058,7 +3058,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnMenuCommandsEnableChanged(EventArgs e)
         {
-            if (hashtable_![EventCode.MenuCommandsEnableChanged] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.MenuCommandsEnableChanged] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3069,7 +3069,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnModalDialog(ModalDialogEventArgs e)
         {
-            if (hashtable_![EventCode.ModalDialog] is EventHandler<ModalDialogEventArgs> handler)
+            if (eventHandlers_![EventCode.ModalDialog] is EventHandler<ModalDialogEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3080,7 +3080,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnModalIdeDialog(ModalDialogEventArgs e)
         {
-            if (hashtable_![EventCode.ModalIdeDialog] is EventHandler<ModalDialogEventArgs> handler)
+            if (eventHandlers_![EventCode.ModalIdeDialog] is EventHandler<ModalDialogEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3091,7 +3091,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnNewInstance(NewInstanceEventArgs e)
         {
-            if (hashtable_![EventCode.NewInstance] is EventHandler<NewInstanceEventArgs> handler)
+            if (eventHandlers_![EventCode.NewInstance] is EventHandler<NewInstanceEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3102,7 +3102,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnOpenSheet(OpenSheetEventArgs e)
         {
-            if (hashtable_![EventCode.OpenSheet] is EventHandler<OpenSheetEventArgs> handler)
+            if (eventHandlers_![EventCode.OpenSheet] is EventHandler<OpenSheetEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3113,7 +3113,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnOverrideMenuCommand(OverrideMenuCommandEventArgs e)
         {
-            if (hashtable_![EventCode.OverrideMenuCommand] is EventHandler<OverrideMenuCommandEventArgs> handler)
+            if (eventHandlers_![EventCode.OverrideMenuCommand] is EventHandler<OverrideMenuCommandEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3144,7 +3144,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnOverrideModalWindowOwner(OverrideModalWindowOwnerEventArgs e)
         {
-            if (hashtable_![EventCode.OverrideModalWindowOwner] is EventHandler<OverrideModalWindowOwnerEventArgs> handler)
+            if (eventHandlers_![EventCode.OverrideModalWindowOwner] is EventHandler<OverrideModalWindowOwnerEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3155,7 +3155,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnOverrideTypeLibHelp(OverrideTypeLibHelpEventArgs e)
         {
-            if (hashtable_![EventCode.OverrideTypeLibHelp] is EventHandler<OverrideTypeLibHelpEventArgs> handler)
+            if (eventHandlers_![EventCode.OverrideTypeLibHelp] is EventHandler<OverrideTypeLibHelpEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3166,7 +3166,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnParseProperties(ParsePropertiesEventArgs e)
         {
-            if (hashtable_![EventCode.ParseProperties] is EventHandler<ParsePropertiesEventArgs> handler)
+            if (eventHandlers_![EventCode.ParseProperties] is EventHandler<ParsePropertiesEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3177,7 +3177,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnPause(EventArgs e)
         {
-            if (hashtable_![EventCode.Pause] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Pause] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3188,7 +3188,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnPending(EventArgs e)
         {
-            if (hashtable_![EventCode.Pending] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Pending] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3199,7 +3199,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnReadMacro(ReadMacroEventArgs e)
         {
-            if (hashtable_![EventCode.ReadMacro] is EventHandler<ReadMacroEventArgs> handler)
+            if (eventHandlers_![EventCode.ReadMacro] is EventHandler<ReadMacroEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3210,7 +3210,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnReceivedAppSyncMessage(ReceivedAppSyncMessageEventArgs e)
         {
-            if (hashtable_![EventCode.ReceivedAppSyncMessage] is EventHandler<ReceivedAppSyncMessageEventArgs> handler)
+            if (eventHandlers_![EventCode.ReceivedAppSyncMessage] is EventHandler<ReceivedAppSyncMessageEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3221,7 +3221,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnResume(EventArgs e)
         {
-            if (hashtable_![EventCode.Resume] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.Resume] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3232,7 +3232,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnSelChange(EventArgs e)
         {
-            if (hashtable_![EventCode.SelChange] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.SelChange] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3254,7 +3254,7 @@ namespace FendaLin.Basic
                 Select();
             }
 
-            if (hashtable_![EventCode.ShowForm] is EventHandler<EventArgs> handler)
+            if (eventHandlers_![EventCode.ShowForm] is EventHandler<EventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3265,7 +3265,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnSpecial1Print(TextEventArgs e)
         {
-            if (hashtable_![EventCode.Special1Print] is EventHandler<TextEventArgs> handler)
+            if (eventHandlers_![EventCode.Special1Print] is EventHandler<TextEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3276,7 +3276,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnStatusBar(StatusBarEventArgs e)
         {
-            if (hashtable_![EventCode.StatusBar] is EventHandler<StatusBarEventArgs> handler)
+            if (eventHandlers_![EventCode.StatusBar] is EventHandler<StatusBarEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3287,7 +3287,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnSynchronizing(SynchronizingEventArgs e)
         {
-            if (hashtable_![EventCode.Synchronizing] is EventHandler<SynchronizingEventArgs> handler)
+            if (eventHandlers_![EventCode.Synchronizing] is EventHandler<SynchronizingEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3298,7 +3298,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnUpdateProperties(UpdatePropertiesEventArgs e)
         {
-            if (hashtable_![EventCode.UpdateProperties] is EventHandler<UpdatePropertiesEventArgs> handler)
+            if (eventHandlers_![EventCode.UpdateProperties] is EventHandler<UpdatePropertiesEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3309,7 +3309,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnWriteMacro(WriteMacroEventArgs e)
         {
-            if (hashtable_![EventCode.WriteMacro] is EventHandler<WriteMacroEventArgs> handler)
+            if (eventHandlers_![EventCode.WriteMacro] is EventHandler<WriteMacroEventArgs> handler)
             {
                 handler(this, e);
             }
@@ -3416,7 +3416,7 @@ namespace FendaLin.Basic
         /// </summary>
         protected virtual void OnDestroyControl()
         {
-            CheckForTheRightEvent();
+            HandleWindowDestroy();
         }
 
         /// <overrides member="System.Windows.Forms.Control.OnEnabledChanged"/>
@@ -3500,7 +3500,7 @@ namespace FendaLin.Basic
             // A null sender means the pointer left the menu, so the status text is cleared.
             if (sender == null)
             {
-                mc_!.SendText(McStatusText, (string?)null);
+                mc_!.SendText(McStatusText, null);
                 return;
             }
 
@@ -3596,7 +3596,7 @@ namespace FendaLin.Basic
                     }
 
                     // A result is traced only for methods that are defined to return one.
-                    if ((int)methdef.Result != 0)
+                    if (methdef.Result != TypeCode.Empty)
                     {
                         if (scope.Tracing)
                         {
@@ -4079,7 +4079,7 @@ namespace FendaLin.Basic
                         basic_.Detach();
                     }
 
-                    PurgeCategories((Form?)null!, ManageConstants.None);
+                    PurgeCategories(null, ManageConstants.None);
                     // Once this is null, any later PurgeCategories call returns early.
                     forms_ = null!;
 
