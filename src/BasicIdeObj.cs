@@ -26,8 +26,8 @@ namespace FendaLin.Basic
         private const int SetRedraw = 1441;
         private const int CodeString = 1298;
         private const int CodeOpenFile = 1303;
-        private const int ModuleSetLang = 1350;
-        private const int CodeParseForLang = 1351;
+        private const int SetActiveSheetMessage = 1350;
+        private const int FindSheetMessage = 1351;
 
         private IContainer components;
 
@@ -39,7 +39,7 @@ namespace FendaLin.Basic
         private Error lastError;
 
         /// <summary>
-        /// Set only for the duration of macroControl.ShowError in ExecuteMenuCommand.
+        /// Set only for the duration of macroControl.ReportError in ExecuteMenuCommand.
         /// </summary>
         private bool showingError;
 
@@ -1087,7 +1087,7 @@ namespace FendaLin.Basic
         {
             var mc = parms[0] as MC.Internal.MacroControl;
 
-            var breg = parms[1] as Internal.TracingScope;
+            var scope = parms[1] as Internal.TracingScope;
             // Properties that have no default value for the actual runtime type are skipped. Only
             // properties with a default value are copied across.
             if (!propdef.HasDefaultValue(GetTheRealType()))
@@ -1137,7 +1137,7 @@ namespace FendaLin.Basic
 
             // Tracing reports the value that was chosen, whether it came from the cache or from
             // controlUnit.
-            if (breg.Tracing)
+            if (scope.Tracing)
                 engine.TraceNamedValue(propdef.Name, val);
 
             return true;
@@ -1254,17 +1254,16 @@ namespace FendaLin.Basic
                     macroControl.SendMessage(SetRedraw, IntPtr.Zero, new IntPtr(3));
 
                     // The file is reopened in this order: its name, then its code text, then the
-                    // language parsed from the file name. The handle returned by CodeParseForLang
-                    // is what ModuleSetLang receives, so these two messages must stay together and
-                    // in this order.
+                    // file's sheet is found and made active. The sheet returned by FindSheetMessage
+                    // is what SetActiveSheetMessage receives, so these two messages must stay
+                    // together and in this order.
                     macroControl.SendText(CodeOpenFile, fileName);
                     macroControl.SendText(CodeString, vcode);
 
-                    IntPtr hModule = macroControl.SendText(CodeParseForLang, fileName);
-                    macroControl.SendMessage(ModuleSetLang, IntPtr.Zero, hModule);
+                    IntPtr sheet = macroControl.SendText(FindSheetMessage, fileName);
+                    macroControl.SendMessage(SetActiveSheetMessage, IntPtr.Zero, sheet);
 
-                    IntPtr index = IntPtr.Zero;
-                    macroControl.SendMessage(SetRedraw, index, new IntPtr(4));
+                    macroControl.SendMessage(SetRedraw, IntPtr.Zero, new IntPtr(4));
 
                     // The changed flag and FileTools state are set last. Otherwise loading the
                     // text would leave the control marked with whatever state the load produces,
@@ -1290,17 +1289,15 @@ namespace FendaLin.Basic
         public bool
         ExecuteMenuCommand(CommandConstants cmdId)
         {
-            const CommandConstants ShowErrorValue = CommandConstants.ShowError;
-
             // ShowError is handled here only when a window exists, an error is stored, and no
             // error is already being shown. The showingError flag prevents a nested ShowError
             // request from recursing into ShowError. In every other case the command goes through
             // the normal method path.
-            if (cmdId == ShowErrorValue && macroControl != null && !showingError && lastError != null)
+            if (cmdId == CommandConstants.ShowError && macroControl != null && !showingError && lastError != null)
             {
                 showingError = true;
                 macroControl.ReportError(lastError);
-                // The flag is reset without try/finally. If ShowError throws, showingError stays
+                // The flag is reset without try/finally. If ReportError throws, showingError stays
                 // true and later ShowError requests go through InvokeMethod instead.
                 showingError = false;
 
@@ -1514,22 +1511,19 @@ namespace FendaLin.Basic
         }
 
         /// <summary>
-        /// Raises the <see cref='Base.ErrorAlert'/> event.
+        /// Raises the <see cref='BasicNoUIObj.ErrorAlert'/> event.
         /// </summary>
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected override void
         OnErrorAlert(EventArgs e)
         {
-            const ManageConstants OnErrorAlert_ = ManageConstants.OnErrorAlert;
-            const CommandConstants ShowError = CommandConstants.ShowError;
-
             // With a registered error-alert form and no window yet, the window is created and the
             // stored lastError is shown. This must run while Fire still holds that error, before
             // it is restored.
-            if (forms_.ContainsKey(OnErrorAlert_) && !IsHandleCreated)
+            if (forms_.ContainsKey(ManageConstants.OnErrorAlert) && !IsHandleCreated)
             {
                 CreateOverlappedWindow();
-                ExecuteMenuCommand(ShowError);
+                ExecuteMenuCommand(CommandConstants.ShowError);
             }
 
             base.OnErrorAlert(e);
@@ -1634,18 +1628,16 @@ namespace FendaLin.Basic
         }
 
         /// <summary>
-        /// Raises the <see cref='Base.ModalDialog'/> event.
+        /// Raises the <see cref='BasicNoUIObj.ModalDialog'/> event.
         /// </summary>
         /// <param name="e">An <see cref="Classic.ModalDialogEventArgs"/> that contains the event data.</param>
         protected override void
         OnModalDialog(Classic.ModalDialogEventArgs e)
         {
-            const ManageConstants OnModalDialog_ = ManageConstants.OnModalDialog;
-
             // While a script's modal dialog is displayed, the IDE window is disabled, and it is
             // enabled again when the dialog is removed. This is done only when the window exists,
             // because setting Enabled goes to the control.
-            if (forms_.ContainsKey(OnModalDialog_) && IsHandleCreated)
+            if (forms_.ContainsKey(ManageConstants.OnModalDialog) && IsHandleCreated)
             {
                 Enabled = !e.Displayed;
             }
@@ -1718,17 +1710,15 @@ namespace FendaLin.Basic
         }
 
         /// <summary>
-        /// Raises the <see cref='Base.Pause'/> event.
+        /// Raises the <see cref='BasicNoUIObj.Pause_'/> event.
         /// </summary>
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected override void
         OnPause(EventArgs e)
         {
-            const ManageConstants OnPause_ = ManageConstants.OnPause;
-
             // When a script pauses and no window exists yet, the window is created and brought to
             // the front before the base pause handling runs.
-            if (forms_.ContainsKey(OnPause_) && !IsHandleCreated)
+            if (forms_.ContainsKey(ManageConstants.OnPause) && !IsHandleCreated)
             {
                 CreateOverlappedWindow();
                 ActivateWindow();
@@ -1775,7 +1765,7 @@ namespace FendaLin.Basic
         }
 
         /// <summary>
-        /// Raises the <see cref='Base.Special1Print'/> event.
+        /// Raises the <see cref='BasicNoUIObj.Special1Print'/> event.
         /// </summary>
         /// <param name="e">An <see cref="Classic.TextEventArgs"/> that contains the event data.</param>
         protected virtual void
@@ -1872,13 +1862,13 @@ namespace FendaLin.Basic
             // the menu command that may be posted after the switch.
             using (new Internal.EventDepthScope(this))
             {
-                var fi = Internal.DefinitionTables.GetEventDefinition(eventCode);
+                var eventDef = Internal.DefinitionTables.GetEventDefinition(eventCode);
 
-                using (var block = engine.BeginTrace(fi.Kind))
+                using (var block = engine.BeginTrace(eventDef.Kind))
                 {
                     try
                     {
-                        if (block.Tracing) engine.TraceEvent(fi, parms);
+                        if (block.Tracing) engine.TraceEvent(eventDef, parms);
 
                         // Each case reads its inputs from fixed positions in parms and writes the
                         // handler's results back into later positions. The caller reads the same
@@ -1886,12 +1876,12 @@ namespace FendaLin.Basic
                         switch (eventCode)
                         {
                             case EventCode.AdjustReturnType:
-                                var args0 = new Classic.AdjustReturnTypeEventArgs(
+                                var adjustReturnTypeArgs = new Classic.AdjustReturnTypeEventArgs(
                                     (string)parms[0], (string)parms[1], (string)parms[2]);
-                                OnAdjustReturnType(args0);
+                                OnAdjustReturnType(adjustReturnTypeArgs);
                                 // Index 2 is both an input and an output. A handler that leaves
                                 // ReturnType unchanged passes the original text straight back.
-                                parms[2] = args0.ReturnType;
+                                parms[2] = adjustReturnTypeArgs.ReturnType;
                                 break;
 
                             case EventCode.ActiveSheetChange:
@@ -1907,18 +1897,18 @@ namespace FendaLin.Basic
                                 break;
 
                             case EventCode.CloseSheet:
-                                var args10 = new Classic.CloseSheetEventArgs(
+                                var closeSheetArgs = new Classic.CloseSheetEventArgs(
                                     (int)parms[0]);
-                                OnCloseSheet(args10);
+                                OnCloseSheet(closeSheetArgs);
                                 // Cancel is written back at index 1, so the caller always receives
                                 // this array with at least two elements.
-                                parms[1] = args10.Cancel;
+                                parms[1] = closeSheetArgs.Cancel;
                                 break;
 
                             case EventCode.CloseWindow:
-                                var args11 = new Classic.CloseWindowEventArgs();
-                                OnCloseWindow(args11);
-                                parms[0] = args11.MinimizeWindow;
+                                var closeWindowArgs = new Classic.CloseWindowEventArgs();
+                                OnCloseWindow(closeWindowArgs);
+                                parms[0] = closeWindowArgs.MinimizeWindow;
                                 break;
 
                             case EventCode.ErrorAlert:
@@ -1941,26 +1931,26 @@ namespace FendaLin.Basic
                                 break;
 
                             case EventCode.GetAssemblyNames:
-                                var args20 = new Classic.GetAssemblyNamesEventArgs();
-                                OnGetAssemblyNames(args20);
-                                parms[0] = args20.AssemblyNames;
+                                var assemblyNamesArgs = new Classic.GetAssemblyNamesEventArgs();
+                                OnGetAssemblyNames(assemblyNamesArgs);
+                                parms[0] = assemblyNamesArgs.AssemblyNames;
                                 break;
 
                             case EventCode.GetMacroName:
-                                var args21 = new Classic.GetMacroNameEventArgs(
+                                var macroNameArgs = new Classic.GetMacroNameEventArgs(
                                     (bool)parms[0], (string)parms[1], (string)parms[2], (string)parms[3]);
-                                OnGetMacroName(args21);
-                                parms[3] = args21.FileName;
+                                OnGetMacroName(macroNameArgs);
+                                parms[3] = macroNameArgs.FileName;
                                 // The chosen file name replaces the input at index 3, and the
                                 // Handled flag goes to index 4.
-                                parms[4] = args21.Handled;
+                                parms[4] = macroNameArgs.Handled;
                                 break;
 
                             case EventCode.Help:
-                                var args23 = new Classic.HelpEventArgs(
+                                var helpArgs = new Classic.HelpEventArgs(
                                     (string)parms[0]);
-                                OnHelp(args23);
-                                parms[1] = args23.Cancel;
+                                OnHelp(helpArgs);
+                                parms[1] = helpArgs.Cancel;
                                 break;
 
                             case EventCode.MenuCommandsEnableChanged:
@@ -1978,23 +1968,23 @@ namespace FendaLin.Basic
                                 break;
 
                             case EventCode.OverrideMenuCommand:
-                                var args33 = new Classic.OverrideMenuCommandEventArgs(
+                                var menuCommandArgs = new Classic.OverrideMenuCommandEventArgs(
                                     (CommandConstants)parms[0]);
 
                                 // The handler is skipped while a menu is modal. In that case
                                 // Cancel keeps its initial value, and that value decides the
                                 // posted command below.
                                 if (!host.IsMenuModal())
-                                    OnOverrideMenuCommand(args33);
+                                    OnOverrideMenuCommand(menuCommandArgs);
 
-                                parms[1] = args33.Cancel;
+                                parms[1] = menuCommandArgs.Cancel;
                                 break;
 
                             case EventCode.OverrideTypeLibHelp:
-                                var args38 = new Classic.OverrideTypeLibHelpEventArgs(
+                                var typeLibHelpArgs = new Classic.OverrideTypeLibHelpEventArgs(
                                     (string)parms[0], (int)parms[1]);
-                                OnOverrideTypeLibHelp(args38);
-                                parms[2] = args38.Cancel;
+                                OnOverrideTypeLibHelp(typeLibHelpArgs);
+                                parms[2] = typeLibHelpArgs.Cancel;
                                 break;
 
                             case EventCode.ReceivedAppSyncMessage:
@@ -2016,10 +2006,10 @@ namespace FendaLin.Basic
                                 break;
 
                             case EventCode.StatusBar:
-                                var args60 = new Classic.StatusBarEventArgs(
+                                var statusBarArgs = new Classic.StatusBarEventArgs(
                                     (string)parms[0], (bool)parms[1]);
-                                OnStatusBar(args60);
-                                parms[2] = args60.Handled;
+                                OnStatusBar(statusBarArgs);
+                                parms[2] = statusBarArgs.Handled;
                                 break;
 
                             case EventCode.Synchronizing:
@@ -2028,26 +2018,26 @@ namespace FendaLin.Basic
                                 break;
 
                             case EventCode.UpdateProperties:
-                                var args67 = new Classic.UpdatePropertiesEventArgs(
+                                var updatePropertiesArgs = new Classic.UpdatePropertiesEventArgs(
                                     (string)parms[0], (string)parms[1]);
-                                OnUpdateProperties(args67);
-                                parms[1] = args67.Properties;
+                                OnUpdateProperties(updatePropertiesArgs);
+                                parms[1] = updatePropertiesArgs.Properties;
                                 break;
 
                             case EventCode.WriteMacro:
-                                var args69 = new Classic.WriteMacroEventArgs(
+                                var writeMacroArgs = new Classic.WriteMacroEventArgs(
                                     (string)parms[0], (string)parms[1]);
-                                OnWriteMacro(args69);
-                                parms[2] = args69.Cancel;
+                                OnWriteMacro(writeMacroArgs);
+                                parms[2] = writeMacroArgs.Cancel;
                                 break;
                         }
 
-                        if (block.Tracing) engine.TraceEventResult(fi, parms);
+                        if (block.Tracing) engine.TraceEventResult(eventDef, parms);
                     }
                     catch (Exception e)
                     {
                         // Every exception is traced and then rethrown unchanged. In that case
-                        // TraceLeave is not reached and the posted menu command does not run.
+                        // TraceEventResult is not reached and the posted menu command does not run.
                         engine.TraceException(e);
                         throw;
                     }
@@ -2077,7 +2067,7 @@ namespace FendaLin.Basic
         Dispose(bool disposing)
         {
             // The engine is traced only while disposing is true. The TracingScope is created even
-            // when engine is null, and only the TraceEnter call is guarded.
+            // when engine is null, and only the OpenScope call is guarded.
             if (disposing)
             {
                 using (new Internal.TracingScope(engine, true))

@@ -27,7 +27,7 @@ namespace FendaLin.Basic
     private string _initIncompleteMsg_ = null;
     private System.Windows.Forms.Timer _timer_ = null;
     private Internal.MessageLoopThread _ibasicThread_ = null;
-    private int _id_ = 0;
+    private int _initThreadId_ = 0;
     internal Hashtable propertyValues = null;
     private bool _initialized_ = false;
     private bool _disposed_ = false;
@@ -733,11 +733,10 @@ namespace FendaLin.Basic
     [Description("Add a scriptable type and its namespace as a language extension.")]
     public bool AddScriptableObjectModel(Type type)
     {
-      Assembly assembly = type.Assembly;
       // The imports are the namespace and the full type name, separated by a space. For example,
       // type A.B.C gives "A.B C".
       string imports = type.Namespace + " " + type.FullName;
-      return (bool)InvokeMethod(MethCode.AddScriptableReference, assembly, imports);
+      return (bool)InvokeMethod(MethCode.AddScriptableReference, type.Assembly, imports);
     }
 
     [Description("Add a scriptable assembly reference as a language extension.")]
@@ -763,7 +762,7 @@ namespace FendaLin.Basic
       if (forms_ == null) return;
       // Passing None means detach the form from every category. With form set to null, each
       // category's existing association is only removed.
-      if (category == 0) // if none
+      if (category == ManageConstants.None) // if none
       {
         category = ManageConstants.All;
         form = null;
@@ -779,7 +778,7 @@ namespace FendaLin.Basic
         ManageConstants.OnModalDialog | ManageConstants.OnModalIdeDialog |
         ManageConstants.OnOverrideModalWindowOwner | ManageConstants.OnPause |
         ManageConstants.OnShowForm;
-      if (category == 0) return;
+      if (category == ManageConstants.None) return;
       // This walks every single-bit flag from 1 up to 4096 (13 bits). Each category set in the
       // mask is stored as its own entry, so for example OnEnd|OnPause gives two entries that point
       // at the same form.
@@ -853,7 +852,7 @@ namespace FendaLin.Basic
     {
       if (BasicThreadCollection == null)
       {
-        bool result = Disconnect();
+        Disconnect();
       }
     }
 
@@ -1080,7 +1079,7 @@ namespace FendaLin.Basic
 
         // The initializing thread is recorded. SendAppSyncMessage and Synchronize call the host
         // directly only from another thread, and take the traced path on this one.
-        _id_ = Thread.CurrentThread.ManagedThreadId;
+        _initThreadId_ = Thread.CurrentThread.ManagedThreadId;
         // The flag is set last, inside the load lock. A concurrent or repeated call then returns
         // early only after initialization has fully finished.
         _initialized_ = true;
@@ -1172,7 +1171,7 @@ namespace FendaLin.Basic
       {
         // On the initializing thread the call goes through the traced InvokeMethod path. On any
         // other thread it goes straight to the host, with no tracing or initialization check.
-        if (Thread.CurrentThread.ManagedThreadId == _id_)
+        if (Thread.CurrentThread.ManagedThreadId == _initThreadId_)
           InvokeMethod(MethCode.SendAppSyncMessage, data, id);
         else if (host != null)
           host.InvokeMethod(MethCode.SendAppSyncMessage, new object[] { data, id });
@@ -1212,7 +1211,7 @@ namespace FendaLin.Basic
 
       if (engine != null)
       {
-        if (Thread.CurrentThread.ManagedThreadId == _id_)
+        if (Thread.CurrentThread.ManagedThreadId == _initThreadId_)
           InvokeMethod(MethCode.Synchronize, param, id);
         else if (host != null)
           host.InvokeMethod(MethCode.Synchronize, new object[] { param, id });
@@ -1473,10 +1472,10 @@ namespace FendaLin.Basic
         case (Int32)EventReturnConstants.EventResultPending:
           // Shutdown is pending, so a 100 ms timer keeps trying to kill the thread until no event
           // is active. The tick that kills the thread disposes the timer.
-          System.Windows.Forms.Timer timer2 = new System.Windows.Forms.Timer();
-          timer2.Interval = 100;
-          timer2.Enabled = true;
-          timer2.Tick += OnKillTimerTick;
+          System.Windows.Forms.Timer killTimer = new System.Windows.Forms.Timer();
+          killTimer.Interval = 100;
+          killTimer.Enabled = true;
+          killTimer.Tick += OnKillTimerTick;
           break;
         case (Int32)EventReturnConstants.EventResultOk:
           _ibasicThread_.Kill();
@@ -1636,8 +1635,7 @@ namespace FendaLin.Basic
         // returns null instead of the arguments.
         if (eventCode == EventCode.DebugTrace)
         {
-          Classic.TextEventArgs args0 = new Classic.TextEventArgs((string)parms[0]);
-          OnDebugTrace(args0);
+          OnDebugTrace(new Classic.TextEventArgs((string)parms[0]));
           return null;
         }
 
@@ -1770,10 +1768,7 @@ namespace FendaLin.Basic
                 OnSynchronizing(new Classic.SynchronizingEventArgs((string)parms[0], (Int32)parms[1]));
                 break;
               case EventCode.WriteMacro:
-                {
-                  Classic.WriteMacroEventArgs args = new Classic.WriteMacroEventArgs((string)parms[0], (string)parms[1]);
-                  OnWriteMacro(args);
-                }
+                OnWriteMacro(new Classic.WriteMacroEventArgs((string)parms[0], (string)parms[1]));
                 break;
             }
 
