@@ -12,9 +12,9 @@ namespace FendaLin.Basic.MC {
 		/// Only code in this assembly can create the callback. The loader, host and fire objects it
 		/// receives are released together by Dispose.
 		/// </summary>
-		internal CallBack(Basic.Internal.NativeLoader loader, Basic.Internal.IBasicHost target, IFire fire) {
+		internal CallBack(Basic.Internal.NativeLoader loader, Basic.Internal.IBasicHost host, IFire fire) {
 			_loader = loader;
-			_host = target;
+			_host = host;
 			_fire = fire;
 		}
 
@@ -241,7 +241,7 @@ namespace FendaLin.Basic.MC {
 		/// <param name="cmdId">command ID</param>
 		[DispId(14)]
 		public bool OverrideMenuCommand(int cmdId) {
-			// When the host reports ready, no event is raised and false is returned. Otherwise
+			// While the host is disconnecting, no event is raised and false is returned. Otherwise
 			// slot 1 is never read, so the result is true whenever the event fires.
 			if(_host.IsDisconnecting()) return false;
 			_fire.Fire(EventCode.OverrideMenuCommand, new object[] { (CommandConstants) cmdId, false });

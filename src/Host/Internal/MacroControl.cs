@@ -80,12 +80,12 @@ namespace FendaLin.Basic.MC.Internal
         /// object, so "System System.IO" sends two. Null sends nothing, and the result is always
         /// true.
         /// </summary>
-        private bool AddImports(string importsx)
+        private bool AddImports(string imports)
         {
-            if (importsx != null)
+            if (imports != null)
             {
-                string[] imports = importsx.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (string s in imports)
+                string[] names = imports.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (string s in names)
                 {
                     SendText(1300, "Imports " + s.Trim());
                     SendMessage(1280);
@@ -102,8 +102,7 @@ namespace FendaLin.Basic.MC.Internal
             EnsureWindow();
             // The seed is an empty int array; the reply replaces it through ref and is cast back
             // to int[].
-            int[] breakpoints = new int[0];
-            object o = breakpoints;
+            object o = new int[0];
             SendVariantMessage(uMsg, IntPtr.Zero, ref o);
             return (int[])o;
         }
@@ -181,16 +180,12 @@ namespace FendaLin.Basic.MC.Internal
         public Color GetColor(ElementPart color)
         {
             IntPtr result = SendMessage(1314, new IntPtr((int)color));
-            Color c = new Color();
-            c = System.Drawing.ColorTranslator.FromWin32(result.ToInt32());
-            return c;
+            return System.Drawing.ColorTranslator.FromWin32(result.ToInt32());
         }
 
         public IntPtr SetColor(ElementPart color, Color c)
         {
-            IntPtr result = IntPtr.Zero;
-            result = new IntPtr(System.Drawing.ColorTranslator.ToWin32(c));
-            return SendMessage(1315, new IntPtr((int)color), result);
+            return SendMessage(1315, new IntPtr((int)color), new IntPtr(System.Drawing.ColorTranslator.ToWin32(c)));
         }
 
         public void Seal()
@@ -388,8 +383,7 @@ namespace FendaLin.Basic.MC.Internal
             IntPtr hicon = IntPtr.Zero;
             if (icon != null) hicon = icon.Handle;
             // wParam is 1 in design mode and 0 otherwise.
-            IntPtr result = (designMode ? new IntPtr(1) : IntPtr.Zero);
-            return SendMessage(uMsg, result, hicon);
+            return SendMessage(uMsg, designMode ? new IntPtr(1) : IntPtr.Zero, hicon);
         }
 
 
@@ -483,10 +477,10 @@ namespace FendaLin.Basic.MC.Internal
             }
 
             if (pendingSheet == 0) return 0;
-            int nw = pendingSheet;
+            int sheet = pendingSheet;
             pendingSheet = 0;
-            SendMessage(1348, IntPtr.Zero, new IntPtr(nw));
-            return nw;
+            SendMessage(1348, IntPtr.Zero, new IntPtr(sheet));
+            return sheet;
         }
 
         /// <summary>
@@ -702,7 +696,7 @@ namespace FendaLin.Basic.MC.Internal
         public int GetWindowStyle()
         {
             EnsureWindow();
-            return NativeMethods.GetWindowLong(windowHandle, -16);
+            return NativeMethods.GetWindowLong(windowHandle, NativeConstants.GwlStyle);
         }
 
         public void SetWindowStyle(int style, bool bSet)
@@ -997,9 +991,9 @@ namespace FendaLin.Basic.MC.Internal
 
                     // Add the assembly to the Host's set.
                     SendText(1300, "#");
-                    using (ComObjectAdapter txasm = new ComObjectAdapter(assembly))
+                    using (ComObjectAdapter adapter = new ComObjectAdapter(assembly))
                     {
-                        result = (SendMessage(1280, new IntPtr(1), txasm.Pointer) == IntPtr.Zero);
+                        result = (SendMessage(1280, new IntPtr(1), adapter.Pointer) == IntPtr.Zero);
                     }
                     if (!result) return result;
 
@@ -1036,13 +1030,10 @@ namespace FendaLin.Basic.MC.Internal
                 case MethCode.CreateHandlers:
                     using (ComObjectAdapter extension = new ComObjectAdapter(parms[1]))
                     {
-                        IntPtr handlers = IntPtr.Zero;
                         IntPtr lp = extension.Pointer;
                         if (lp == IntPtr.Zero)
                             lp = new IntPtr(1);
-                        handlers = SendText(1354, lp,
-                            (string)parms[0]);
-                        return Handlers.Convert(objectLoader, handlers, eventSink);
+                        return Handlers.Convert(objectLoader, SendText(1354, lp, (string)parms[0]), eventSink);
                     }
 
                 case MethCode.CreateInstance:
@@ -1111,10 +1102,10 @@ namespace FendaLin.Basic.MC.Internal
 
                 case MethCode.MacroCode:
                     SendText(1579, (string)parms[0]);
-                    return (string)ReadText(1579);
+                    return ReadText(1579);
 
                 case MethCode.MergeMenu:
-                    BasicIdeMenuItem.Merge(parms[0] as Menu, (string)ReadText(1434),
+                    BasicIdeMenuItem.Merge(parms[0] as Menu, ReadText(1434),
                         parms[2] as EventHandler,
                         parms[3] as EventHandler,
                         parms[4] as EventHandler,
@@ -1125,7 +1116,7 @@ namespace FendaLin.Basic.MC.Internal
                     break;
 
                 case MethCode.MergeMenuStrip:
-                    BasicIdeToolStripMenuItem.Merge(parms[0] as MenuStrip, (string)ReadText(1434),
+                    BasicIdeToolStripMenuItem.Merge(parms[0] as MenuStrip, ReadText(1434),
                         Image.FromHbitmap(SendMessage(1435)),
                         parms[2] as EventHandler,
                         parms[3] as EventHandler,
@@ -1248,8 +1239,8 @@ namespace FendaLin.Basic.MC.Internal
 
         public object GetProperty(PropCode propCode)
         {
-            PropertyDefinition pc = DefinitionTables.GetPropertyDefinition(propCode);
-            int n = pc.GetMessageId;
+            PropertyDefinition propdef = DefinitionTables.GetPropertyDefinition(propCode);
+            int n = propdef.GetMessageId;
 
             switch (propCode)
             {
@@ -1309,23 +1300,23 @@ namespace FendaLin.Basic.MC.Internal
             // Properties not handled above fall back in this order: colour, window rectangle,
             // style bit, then a plain message by type. Spacing and Done are the "none" values for
             // the first two.
-            if (pc.ColorValue != ElementPart.Spacing)
+            if (propdef.ColorValue != ElementPart.Spacing)
             {
-                return GetColor(pc.ColorValue);
+                return GetColor(propdef.ColorValue);
             }
 
-            if (pc.Dimension != ExecutionStatus.Done)
+            if (propdef.Dimension != ExecutionStatus.Done)
             {
-                return GetRectPart(pc.Dimension);
+                return GetRectPart(propdef.Dimension);
             }
 
             // Invert flips the reading: a set bit reads false when Invert is true.
-            if (pc.Style != 0)
-                return (GetWindowStyle() & pc.Style) != 0 ^ pc.Invert;
+            if (propdef.Style != 0)
+                return (GetWindowStyle() & propdef.Style) != 0 ^ propdef.Invert;
 
             if (n != 0)
             {
-                switch (pc.Kind)
+                switch (propdef.Kind)
                 {
                     case TypeCode.Boolean:
                         return SendBoolMessage(n);
@@ -1339,7 +1330,7 @@ namespace FendaLin.Basic.MC.Internal
             }
 
             // Other int.
-            BasicHelpers.ThrowApplicationError(pc.Name + " Property get is not supported.");
+            BasicHelpers.ThrowApplicationError(propdef.Name + " Property get is not supported.");
 
             return null;
         }
@@ -1349,7 +1340,7 @@ namespace FendaLin.Basic.MC.Internal
             if (disconnecting)
                 BasicHelpers.ThrowApplicationError("Operation not allowed during Disconnect.");
 
-            PropertyDefinition pc = DefinitionTables.GetPropertyDefinition(propCode);
+            PropertyDefinition propdef = DefinitionTables.GetPropertyDefinition(propCode);
 
             switch (propCode)
             {
@@ -1360,8 +1351,8 @@ namespace FendaLin.Basic.MC.Internal
                         borderStyle = (BorderStyle)newvalue;
 
                         EnsureWindow();
-                        int window_style = NativeMethods.GetWindowLong(windowHandle, -16); // GWL_STYLE
-                        int window_exstyle = NativeMethods.GetWindowLong(windowHandle, -20); // GWL_EXSTYLE
+                        int window_style = NativeMethods.GetWindowLong(windowHandle, NativeConstants.GwlStyle);
+                        int window_exstyle = NativeMethods.GetWindowLong(windowHandle, NativeConstants.GwlExStyle);
                         window_style &= ~0x00800000; // ~WS_BORDER
                         window_exstyle &= ~0x00000200; // ~WS_EX_CLIENTEDGE
 
@@ -1371,13 +1362,13 @@ namespace FendaLin.Basic.MC.Internal
                             case BorderStyle.Fixed3D: window_exstyle |= 0x00000200;  break; // WS_EX_CLIENTEDGE
                         }
 
-                        NativeMethods.SetWindowLong(windowHandle, -16, window_style); // GWL_STYLE
-                        NativeMethods.SetWindowLong(windowHandle, -20, window_exstyle); // GWL_EXSTYLE
+                        NativeMethods.SetWindowLong(windowHandle, NativeConstants.GwlStyle, window_style);
+                        NativeMethods.SetWindowLong(windowHandle, NativeConstants.GwlExStyle, window_exstyle);
                         return;
                     }
 
                 case PropCode.BreakPoints:
-                    SetBreakPoints(pc.SetMessageId, (int[])newvalue);
+                    SetBreakPoints(propdef.SetMessageId, (int[])newvalue);
                     return;
 
                 case PropCode.Enabled:
@@ -1434,7 +1425,7 @@ namespace FendaLin.Basic.MC.Internal
                 case PropCode.LargeIcon:
                 case PropCode.SmallIcon:
                 case PropCode.TaskbarIcon:
-                    SetIcon(pc.SetMessageId, (Icon)newvalue);
+                    SetIcon(propdef.SetMessageId, (Icon)newvalue);
                     return;
 
                 // The adapter is detached from the old file system before the new one is stored.
@@ -1462,43 +1453,43 @@ namespace FendaLin.Basic.MC.Internal
                     return;
             }
 
-            if (pc.ColorValue != ElementPart.Spacing)
+            if (propdef.ColorValue != ElementPart.Spacing)
             {
-                SetColor(pc.ColorValue, (Color)newvalue);
+                SetColor(propdef.ColorValue, (Color)newvalue);
                 return;
             }
 
-            if (pc.Dimension != ExecutionStatus.Done)
+            if (propdef.Dimension != ExecutionStatus.Done)
             {
-                SetRectPart(pc.Dimension, (int)newvalue);
+                SetRectPart(propdef.Dimension, (int)newvalue);
                 return;
             }
 
-            if (pc.Style != 0)
+            if (propdef.Style != 0)
             {
-                SetWindowStyle(pc.Style, (bool)newvalue ^ pc.Invert);
+                SetWindowStyle(propdef.Style, (bool)newvalue ^ propdef.Invert);
                 return;
             }
 
-            if (pc.SetMessageId != 0)
+            if (propdef.SetMessageId != 0)
             {
-                switch (pc.Kind)
+                switch (propdef.Kind)
                 {
                     case TypeCode.Boolean:
-                        SendBoolParamMessage(pc.SetMessageId, (bool)newvalue);
+                        SendBoolParamMessage(propdef.SetMessageId, (bool)newvalue);
                         return;
                     case TypeCode.Int32:
-                        SendIntMessage(pc.SetMessageId, (int)newvalue);
+                        SendIntMessage(propdef.SetMessageId, (int)newvalue);
                         return;
                     case TypeCode.String:
-                        SendText(pc.SetMessageId, (string)newvalue);
+                        SendText(propdef.SetMessageId, (string)newvalue);
                         return;
                 }
             }
 
             // Other int.
 
-            BasicHelpers.ThrowApplicationError(pc.Name + " Property set is not supported.");
+            BasicHelpers.ThrowApplicationError(propdef.Name + " Property set is not supported.");
         }
 
         public void Dispose()
