@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using FendaLin.Basic;
-using BasicString = System.String;
 
 #region Class: BasicThread
 
@@ -16,8 +15,8 @@ namespace FendaLin.Basic
 	/// </summary>
 	public class BasicThread : SynchronizationContext, IDisposable
 	{
-		private Thread _th_;
-		private BasicNoUIObj _bu_;
+		private Thread _thread_;
+		private BasicNoUIObj _basic_;
 		private bool _kill_ = false;
 
 		/// <summary>
@@ -25,7 +24,7 @@ namespace FendaLin.Basic
 		/// </summary>
 		internal class WorkItem
 		{
-			private SendOrPostCallback d;
+			private SendOrPostCallback callback;
 			private object state;
 			private System.Exception exception;
 			private ManualResetEvent wait_handle;
@@ -35,7 +34,7 @@ namespace FendaLin.Basic
 			/// <param name="wait_handle">Set if you want to be notified, and wait, until the item has completed on the thread.</param>
 			public WorkItem(SendOrPostCallback callback, object state, ManualResetEvent wait_handle)
 			{
-				this.d = callback;
+				this.callback = callback;
 				this.state = state;
 				this.wait_handle = wait_handle;
 			}
@@ -46,7 +45,7 @@ namespace FendaLin.Basic
 				// out of the worker loop.
 				if (null == wait_handle)
 				{
-					d(state);
+					callback(state);
 					return;
 				}
 
@@ -55,7 +54,7 @@ namespace FendaLin.Basic
 				// throws.
 				try
 				{
-					d(state);
+					callback(state);
 				}
 				catch (System.Exception e)
 				{
@@ -86,11 +85,11 @@ namespace FendaLin.Basic
 			// This needs to wait till the thread has completed it's init before returning, otherwise we can call Post before sync is set.
 			using (var ready = new EventWaitHandle(false, EventResetMode.AutoReset))
 			{
-				_th_ = new Thread(delegate()
+				_thread_ = new Thread(delegate()
 				{
 					// The engine object is created on the worker thread so that all its calls are
 					// made from that one thread.
-					BasicNoUIObj o = _bu_ = new BasicNoUIObj();
+					BasicNoUIObj o = _basic_ = new BasicNoUIObj();
 					try
 					{
 						// Installing this context on the worker makes PostAction calls from script
@@ -98,7 +97,7 @@ namespace FendaLin.Basic
 						SetSynchronizationContext(this);
 
 						// If we catch a DoEvents from user-code, handle the suicide condition.
-						_bu_.DoEvents += delegate(object sender, EventArgs e)
+						_basic_.DoEvents += delegate(object sender, EventArgs e)
 						{
 							// A zero timeout drains only the items already queued, so a DoEvents
 							// from user code never blocks waiting for new work.
@@ -107,7 +106,7 @@ namespace FendaLin.Basic
 							// flag; stopping Run then lets the user script unwind instead of
 							// keeping the thread alive.
 							if (_kill_)
-								_bu_.Run = false;
+								_basic_.Run = false;
 						};
 
 						// The ready signal comes only after the context and the DoEvents handler
@@ -120,13 +119,13 @@ namespace FendaLin.Basic
 					}
 					finally
 					{
-						((IDisposable)o).Dispose();
+						o.Dispose();
 					}
 				});
 				// A background worker lets the process exit even when this object is never disposed.
-				_th_.IsBackground = true;
+				_thread_.IsBackground = true;
 				// The constructor blocks here until the worker has signalled that it is ready.
-				_th_.Start();
+				_thread_.Start();
 				ready.WaitOne();
 			}
 		}
@@ -172,12 +171,12 @@ namespace FendaLin.Basic
 		/// </summary>
 		public bool Kill(int timeout = 1000)
 		{
-			if (_th_ != null)
+			if (_thread_ != null)
 			{
 				_kill_ = true;
-				if (!_th_.Join(timeout))
+				if (!_thread_.Join(timeout))
 					return false;
-				_th_ = null;
+				_thread_ = null;
 			}
 			return true;
 		}
@@ -198,7 +197,7 @@ namespace FendaLin.Basic
 				System.Exception exception = null;
 				try
 				{
-					action(_bu_);
+					action(_basic_);
 				}
 				catch (System.Exception e)
 				{
@@ -222,7 +221,7 @@ namespace FendaLin.Basic
 		{
 			Send(delegate(object state)
 			{
-				action(_bu_);
+				action(_basic_);
 			}, null);
 		}
 
@@ -283,8 +282,8 @@ namespace FendaLin.Basic
 			{
 				// Pending engine synchronization is serviced before each wait, so it runs even
 				// while the queue is empty.
-				if (_bu_.Synchronized) // rude sync notification stuff
-					_bu_.Synchronize(null, 0);
+				if (_basic_.Synchronized) // rude sync notification stuff
+					_basic_.Synchronize(null, 0);
 				Util.DoEvents(); // important for ensuring we don't hang READ_MODAL (dialog)
 				// On timeout this returns to the outer loop, which re-checks the kill flag; with a
 				// timeout of 50 ms a Kill is noticed within about that long plus the running item.
@@ -320,16 +319,16 @@ namespace FendaLin.Basic
 	/// </summary>
 	public class ComBasicNoUIWrapper : IComBasicNoUI, IDisposable
 	{
-		private IBasicNoUI _ibnu_;
+		private IBasicNoUI _basic_;
 		/// <summary>
 		/// Subscribes to Disconnected so that the wrapper drops its reference when the engine
 		/// disconnects; any later member call then fails on the null reference.
 		/// </summary>
 		public ComBasicNoUIWrapper(IBasicNoUI basicNoUI)
 		{
-			_ibnu_ = basicNoUI;
+			_basic_ = basicNoUI;
 			// BasicNoUIObj notifies us on Disconnect
-			_ibnu_.Disconnected += new EventHandler<EventArgs>(_object_Disconnected);
+			_basic_.Disconnected += new EventHandler<EventArgs>(_object_Disconnected);
 		}
 		private void _object_Disconnected(object sender, EventArgs e)
 		{
@@ -337,10 +336,10 @@ namespace FendaLin.Basic
 		}
 		private void _dispose_()
 		{
-			if (_ibnu_ != null)
+			if (_basic_ != null)
 			{
-				_ibnu_.Disconnected -= _object_Disconnected;
-				_ibnu_ = null;
+				_basic_.Disconnected -= _object_Disconnected;
+				_basic_ = null;
 			}
 		}
 		#region utility
@@ -363,44 +362,44 @@ namespace FendaLin.Basic
 		#region implementation
 		public string BlockedKeywords
 		{
-			get { return _ibnu_.BlockedKeywords; }
-			set { _ibnu_.BlockedKeywords = value; }
+			get { return _basic_.BlockedKeywords; }
+			set { _basic_.BlockedKeywords = value; }
 		}
-		public string Caption { get { return _ibnu_.Caption; } set { _ibnu_.Caption = value; } }
+		public string Caption { get { return _basic_.Caption; } set { _basic_.Caption = value; } }
 		public string _Caption { get { return this.Caption; } set { this.Caption = value; } }
 		/// <summary>
 		/// Only sheet 0 exists here; any other sheet throws.
 		/// </summary>
-		public void SetCode(short Sheet, string Code) { if (Sheet != 0) { _not_supported_(); } _ibnu_.Code = Code; }
-		public string Code(short Sheet) { if (Sheet != 0) { _not_supported_(); } return _ibnu_.Code; }
-		public bool DesignMode_ { get { return _ibnu_.DesignMode_; } set { _ibnu_.DesignMode_ = value; } }
-		public bool DesignModeVisible { get { return _ibnu_.DesignModeVisible; } set { _ibnu_.DesignModeVisible = value; } }
+		public void SetCode(short Sheet, string Code) { if (Sheet != 0) { _not_supported_(); } _basic_.Code = Code; }
+		public string Code(short Sheet) { if (Sheet != 0) { _not_supported_(); } return _basic_.Code; }
+		public bool DesignMode_ { get { return _basic_.DesignMode_; } set { _basic_.DesignMode_ = value; } }
+		public bool DesignModeVisible { get { return _basic_.DesignModeVisible; } set { _basic_.DesignModeVisible = value; } }
 		/// <summary>
 		/// The error members return an empty string or zero when there is no current error rather
 		/// than throwing.
 		/// </summary>
-		public string ErrorFile { get { return _ibnu_.Error == null ? "" : _ibnu_.Error.File; } }
-		public int ErrorHelpContext { get { return _ibnu_.Error == null ? 0 : _ibnu_.Error.HelpContext; } }
-		public string ErrorHelpFile { get { return _ibnu_.Error == null ? "" : _ibnu_.Error.HelpFile; } }
+		public string ErrorFile { get { return _basic_.Error == null ? "" : _basic_.Error.File; } }
+		public int ErrorHelpContext { get { return _basic_.Error == null ? 0 : _basic_.Error.HelpContext; } }
+		public string ErrorHelpFile { get { return _basic_.Error == null ? "" : _basic_.Error.HelpFile; } }
 		/// <summary>
 		/// Narrowed to short for the COM signature; a value outside the short range does not fit.
 		/// </summary>
-		public short ErrorLimit { get { return (short)_ibnu_.ErrorLimit; } set { _ibnu_.ErrorLimit = value; } }
-		public int ErrorLine { get { return _ibnu_.Error == null ? 0 : _ibnu_.Error.Line; } }
-		public int ErrorNumber { get { return _ibnu_.Error == null ? 0 : _ibnu_.Error.Number; } }
-		public short ErrorOffset { get { return (short)(_ibnu_.Error == null ? 0 : _ibnu_.Error.Offset); } }
-		public string ErrorSource { get { return _ibnu_.Error == null ? "" : _ibnu_.Error.Source; } }
-		public string ErrorText { get { return _ibnu_.Error == null ? "" : _ibnu_.Error.Text; } }
-		public void Assign(string expression, string newValue) { _ibnu_.Assign(expression, newValue); }
-		public string Evaluate(string expression) { return _ibnu_.Evaluate(expression); }
+		public short ErrorLimit { get { return (short)_basic_.ErrorLimit; } set { _basic_.ErrorLimit = value; } }
+		public int ErrorLine { get { return _basic_.Error == null ? 0 : _basic_.Error.Line; } }
+		public int ErrorNumber { get { return _basic_.Error == null ? 0 : _basic_.Error.Number; } }
+		public short ErrorOffset { get { return (short)(_basic_.Error == null ? 0 : _basic_.Error.Offset); } }
+		public string ErrorSource { get { return _basic_.Error == null ? "" : _basic_.Error.Source; } }
+		public string ErrorText { get { return _basic_.Error == null ? "" : _basic_.Error.Text; } }
+		public void Assign(string expression, string newValue) { _basic_.Assign(expression, newValue); }
+		public string Evaluate(string expression) { return _basic_.Evaluate(expression); }
 		/// <summary>
 		/// The ComObject is disposed once its dispatch pointer has been taken, so the pointer that
 		/// is returned must stay valid without it.
 		/// </summary>
-		public IntPtr EvaluateObject(string expression) { using (ComObject o = _ibnu_.EvaluateObject(expression)) { return o.GetDispatchPointer(); } }
-		public bool EventMode { get { return _ibnu_.EventMode; } set { _ibnu_.EventMode = value; } }
-		public string HelpFilePath { get { return _ibnu_.HelpFilePath; } set { _ibnu_.HelpFilePath = value; } }
-		public string HiddenCode { get { return _ibnu_.HiddenCode; } set { _ibnu_.HiddenCode = value; } }
+		public IntPtr EvaluateObject(string expression) { using (ComObject o = _basic_.EvaluateObject(expression)) { return o.GetDispatchPointer(); } }
+		public bool EventMode { get { return _basic_.EventMode; } set { _basic_.EventMode = value; } }
+		public string HelpFilePath { get { return _basic_.HelpFilePath; } set { _basic_.HelpFilePath = value; } }
+		public string HiddenCode { get { return _basic_.HiddenCode; } set { _basic_.HiddenCode = value; } }
 		/// <summary>
 		/// This reads and writes a static setting in Util, so it applies to every engine and not
 		/// only this wrapper.
@@ -409,42 +408,42 @@ namespace FendaLin.Basic
 		public void LargeIcon_putref(IntPtr handle) { _not_supported_via_interop(); }
 		public IntPtr LargeIcon { get { _not_supported_via_interop(); return default(IntPtr); } set { _not_supported_via_interop(); } }
 		public bool MultiThreadingSupport { get { _not_supported_via_interop(); return default(bool); } set { _not_supported_via_interop(); } }
-		public bool Pause { get { return _ibnu_.Pause; } set { _ibnu_.Pause = value; } }
-		public bool Run { get { return _ibnu_.Run; } set { _ibnu_.Run = value; } }
+		public bool Pause { get { return _basic_.Pause; } set { _basic_.Pause = value; } }
+		public bool Run { get { return _basic_.Run; } set { _basic_.Run = value; } }
 		public string Secret { get { _not_supported_via_interop(); return default(string); } set { _not_supported_via_interop(); } }
 		public void SmallIcon_putref(IntPtr handle) { _not_supported_via_interop(); }
 		public IntPtr SmallIcon { get { _not_supported_via_interop(); return default(IntPtr); } set { _not_supported_via_interop(); } }
-		public bool Synchronized { get { return _ibnu_.Synchronized; } set { _ibnu_.Synchronized = value; } }
-		public bool SyntaxCheck { get { return _ibnu_.SyntaxCheck(); } }
+		public bool Synchronized { get { return _basic_.Synchronized; } set { _basic_.Synchronized = value; } }
+		public bool SyntaxCheck { get { return _basic_.SyntaxCheck(); } }
 		public void TaskbarIcon_putref(IntPtr handle) { _not_supported_via_interop(); }
 		public IntPtr TaskbarIcon { get { _not_supported_via_interop(); return default(IntPtr); } set { _not_supported_via_interop(); } }
-		public TaskbarIconModeConstants TaskbarIconMode { get { return _ibnu_.TaskbarIconMode; } set { _ibnu_.TaskbarIconMode = value; } }
-		public bool AddExtension(string prefix, IntPtr extObj) { return _ibnu_.AddExtension(prefix, _from_punk_(extObj)); }
-		public bool AddExtensionWithEvents(string name, IntPtr extObj) { return _ibnu_.AddExtensionWithEvents(name, _from_punk_(extObj)); }
-		public IntPtr CreateHandler(string prototype) { using (ComObject o = _ibnu_.CreateHandler(prototype)) { return o.GetDispatchPointer(); } }
-		public IntPtr CreateHandlers(string prefix, IntPtr eventObj) { using (ComObject o = _ibnu_.CreateHandlers(prefix, _from_punk_(eventObj))) { return o.GetDispatchPointer(); } }
+		public TaskbarIconModeConstants TaskbarIconMode { get { return _basic_.TaskbarIconMode; } set { _basic_.TaskbarIconMode = value; } }
+		public bool AddExtension(string prefix, IntPtr extObj) { return _basic_.AddExtension(prefix, _from_punk_(extObj)); }
+		public bool AddExtensionWithEvents(string name, IntPtr extObj) { return _basic_.AddExtensionWithEvents(name, _from_punk_(extObj)); }
+		public IntPtr CreateHandler(string prototype) { using (ComObject o = _basic_.CreateHandler(prototype)) { return o.GetDispatchPointer(); } }
+		public IntPtr CreateHandlers(string prefix, IntPtr eventObj) { using (ComObject o = _basic_.CreateHandlers(prefix, _from_punk_(eventObj))) { return o.GetDispatchPointer(); } }
 		public string Decode64(string data) { return Util.Decode64(data); } // static utility function
 		public string Decrypt64(string password, string data) { return Util.Decrypt64(password, data); } // static utility function
-		public bool Disconnect() { return _ibnu_.Disconnect(); }
+		public bool Disconnect() { return _basic_.Disconnect(); }
 		public string Encode64(string data) { return Util.Encode64(data); } // static utility function
 		public string Encrypt64(string password, string data) { return Util.Encrypt64(password, data); } // static utility function
-		public bool InEvent { get { return _ibnu_.InEvent; } }
+		public bool InEvent { get { return _basic_.InEvent; } }
 		public bool FreezeEvents(bool freeze) { _not_supported_via_interop(); return default(bool); }
-		public bool IsModuleLoaded(string fileName) { return _ibnu_.IsModuleLoaded(fileName); }
-		public bool LoadModule(string fileName) { return _ibnu_.LoadModule(fileName); }
-		public string MacroCaption(string fileName) { return _ibnu_.MacroCaption(fileName); }
-		public IntPtr ModuleInstance(string fileName, bool createNew) { using (ComObject o = _ibnu_.ModuleInstance(fileName, createNew)) { return o.GetDispatchPointer(); } }
-		public IntPtr Query(string command, ref object[] args) { using (ComObject o = _ibnu_.Query(command, args)) { return o.GetDispatchPointer(); } }
-		public bool RemoveExtensions(string fileName) { return _ibnu_.RemoveExtensions(fileName); }
+		public bool IsModuleLoaded(string fileName) { return _basic_.IsModuleLoaded(fileName); }
+		public bool LoadModule(string fileName) { return _basic_.LoadModule(fileName); }
+		public string MacroCaption(string fileName) { return _basic_.MacroCaption(fileName); }
+		public IntPtr ModuleInstance(string fileName, bool createNew) { using (ComObject o = _basic_.ModuleInstance(fileName, createNew)) { return o.GetDispatchPointer(); } }
+		public IntPtr Query(string command, ref object[] args) { using (ComObject o = _basic_.Query(command, args)) { return o.GetDispatchPointer(); } }
+		public bool RemoveExtensions(string fileName) { return _basic_.RemoveExtensions(fileName); }
 		public bool ReportError(IntPtr err) { _not_supported_via_interop(); return default(bool); }
-		public void RunFile(string fileName) { _ibnu_.RunFile(fileName); }
-		public void RunThis(string code) { _ibnu_.RunThis(code); }
+		public void RunFile(string fileName) { _basic_.RunFile(fileName); }
+		public void RunThis(string code) { _basic_.RunThis(code); }
 		public void SetCallback(IntPtr callbackObject) { _not_supported_via_interop(); }
 		public void SetDialogIdle(IntPtr idleObject) { _not_supported_via_interop(); }
-		public short Shutdown() { return (short)_ibnu_.Shutdown(); }
-		public void Synchronize(ref string param, int id) { _ibnu_.Synchronize((BasicString)param, id); }
-		public void Trace(short categories) { _ibnu_.Trace((TraceConstants)categories); }
-		public bool UnloadModule(string fileName) { return _ibnu_.UnloadModule(fileName); }
+		public short Shutdown() { return (short)_basic_.Shutdown(); }
+		public void Synchronize(ref string param, int id) { _basic_.Synchronize(param, id); }
+		public void Trace(short categories) { _basic_.Trace((TraceConstants)categories); }
+		public bool UnloadModule(string fileName) { return _basic_.UnloadModule(fileName); }
 		public void Dispose() { _dispose_(); }
 		#endregion
 	}
