@@ -90,7 +90,7 @@ namespace FendaLin.Basic.Classic
       {
         // The bitmap must be wide enough for the cell, or Clone throws. This runs only when
         // bitmapid is not -1, and then bitmap must not be null.
-        Rectangle r = new Rectangle((int)info.bitmapid * 16, 0, 16, bitmap.Height);
+        Rectangle r = new Rectangle(info.bitmapid * 16, 0, 16, bitmap.Height);
         this.Image = bitmap.Clone(r, bitmap.PixelFormat);
         // The top-left pixel of the whole strip sets the transparent colour for every cell.
         this.ImageTransparentColor = bitmap.GetPixel(0, 0);
@@ -120,13 +120,13 @@ namespace FendaLin.Basic.Classic
     protected override void OnMouseEnter(EventArgs e)
     {
       base.OnMouseEnter(e);
-      OnSelected3();
+      CheckNewSelection();
     }
 
     protected override void OnPaint(PaintEventArgs e)
     {
       base.OnPaint(e);
-      OnSelected3();
+      CheckNewSelection();
     }
 
     protected virtual void OnSelected2(EventArgs e)
@@ -141,7 +141,7 @@ namespace FendaLin.Basic.Classic
     /// Raises Selected2 only when the highlight moves to a different item, so repeated paints of
     /// the same item don't fire it again.
     /// </summary>
-    private void OnSelected3()
+    private void CheckNewSelection()
     {
       if (Selected)
       {
@@ -151,7 +151,7 @@ namespace FendaLin.Basic.Classic
           OnSelected2(new EventArgs());
         }
       }
-    }// OnSelected3
+    }// CheckNewSelection
 
     /// <summary>
     /// Expects the definition's top level to start with the File menu and end with the Sheet and
@@ -196,8 +196,8 @@ namespace FendaLin.Basic.Classic
 
       for (int i = 0; i < subMenus.Length; i++)
       {
-        ToolStripMenuItem temp = subMenus[i];
-        if (temp != null)
+        ToolStripMenuItem subMenu = subMenus[i];
+        if (subMenu != null)
         {
           // go through IDE's main menu
           for (int j = 0; j < mainMenuStrip.Items.Count; j++)
@@ -205,14 +205,14 @@ namespace FendaLin.Basic.Classic
             ToolStripMenuItem miparent = mainMenuStrip.Items[j] as ToolStripMenuItem;
             if (miparent != null)
             {
-              if (miparent.MergeIndex > temp.MergeIndex)
+              if (miparent.MergeIndex > subMenu.MergeIndex)
               {
                 // insert before merge index
-                mainMenuStrip.Items.Insert(j, temp);
-                temp = null;
+                mainMenuStrip.Items.Insert(j, subMenu);
+                subMenu = null;
                 break;
               }
-              else if (miparent.MergeIndex == temp.MergeIndex)
+              else if (miparent.MergeIndex == subMenu.MergeIndex)
               {
                 switch (miparent.MergeAction)
                 {
@@ -222,7 +222,7 @@ namespace FendaLin.Basic.Classic
                     break;
                   case MergeAction.Replace:
                   case MergeAction.Remove:
-                    temp = null;
+                    subMenu = null;
                     break;
                 }
                 break;
@@ -230,10 +230,10 @@ namespace FendaLin.Basic.Classic
             }
           }
 
-          if (temp != null)
+          if (subMenu != null)
           {
             // append at end
-            mainMenuStrip.Items.Add(temp);
+            mainMenuStrip.Items.Add(subMenu);
           }
         }
       }
@@ -297,26 +297,26 @@ namespace FendaLin.Basic.Classic
           // Relies on FileMRU1 to FileMRU9 being consecutive enum values: FileMRU3 gives 3.
           if (mi.CmdId >= CommandConstants.FileMRU1 && mi.CmdId <= CommandConstants.FileMRU9)
           {
-            int macro = (int)mi.CmdId - (int)CommandConstants.FileMRU1 + 1;
+            int mruNumber = (int)mi.CmdId - (int)CommandConstants.FileMRU1 + 1;
             // Slots past the list limit are hidden before FileMRU is read, so the index stays
             // within the list.
-            mi.Available = macro <= basic.FileMRULimit;
+            mi.Available = mruNumber <= basic.FileMRULimit;
 
             if (mi.Available)
             {
-              string fileName = basic.FileMRU[macro - 1];
+              string fileName = basic.FileMRU[mruNumber - 1];
               mi.Available = !String.IsNullOrEmpty(fileName);
               if (mi.Available)
               {
                 string caption = basic.MacroCaption(fileName);
-                mi.Text = "&" + macro + " " + caption;
+                mi.Text = "&" + mruNumber + " " + caption;
                 mi.SetFileName(fileName, caption);
               }
             }
 
             // Assumes a separator sits right before the first recent file. The index is 0 based,
             // so index-1 must exist.
-            if (macro == 1)
+            if (mruNumber == 1)
             {
               // handle separator preceding first item
               miParent.DropDownItems[index-1].Available= mi.Available;
@@ -574,23 +574,23 @@ namespace FendaLin.Basic.Classic
 
           if (bi.CmdId >= CommandConstants.FileMRU1 && bi.CmdId <= CommandConstants.FileMRU9)
           {
-            int macro = (int)bi.CmdId - (int)CommandConstants.FileMRU1 + 1;
-            bi.Visible = macro <= basic.FileMRULimit;
+            int mruNumber = (int)bi.CmdId - (int)CommandConstants.FileMRU1 + 1;
+            bi.Visible = mruNumber <= basic.FileMRULimit;
 
             if (bi.Visible)
             {
-              string fileName = basic.FileMRU[macro - 1];
+              string fileName = basic.FileMRU[mruNumber - 1];
               bi.Visible = !String.IsNullOrEmpty(fileName);
 
               if (bi.Visible)
               {
                 string caption = basic.MacroCaption(fileName);
-                bi.Text = "&" + macro + " " + caption;
+                bi.Text = "&" + mruNumber + " " + caption;
                 bi.SetFileName(fileName, caption);
               }
             }
 
-            if (macro == 1)
+            if (mruNumber == 1)
             {
               // handle separator preceding first item
               miParent.MenuItems[bi.Index - 1].Visible = bi.Visible; 
