@@ -25,23 +25,23 @@ namespace FendaLin.Basic
         /// Initializes a new instance of the Error class.
         /// </summary>
         ///
-        /// <param name="target"> Target. </param>
-        internal Error(IBasicHost target)
+        /// <param name="host"> Host. </param>
+        internal Error(IBasicHost host)
         {
-            _text = (string)target.GetProperty(PropCode.ErrorText);
+            _text = (string)host.GetProperty(PropCode.ErrorText);
             if (String.IsNullOrEmpty(_text))
             {
                 return;
             }
 
             _description = _text;
-            _file = (string)target.GetProperty(PropCode.ErrorFile);
-            _helpfile = (string)target.GetProperty(PropCode.ErrorHelpFile);
-            _helpcontext = (int)target.GetProperty(PropCode.ErrorHelpContext);
-            _source = (string)target.GetProperty(PropCode.ErrorSource);
-            _Line = (int)target.GetProperty(PropCode.ErrorLine);
-            _Offset = (int)target.GetProperty(PropCode.ErrorOffset) - 1;
-            _scode = (int)target.GetProperty(PropCode.ErrorNumber);
+            _file = (string)host.GetProperty(PropCode.ErrorFile);
+            _helpfile = (string)host.GetProperty(PropCode.ErrorHelpFile);
+            _helpcontext = (int)host.GetProperty(PropCode.ErrorHelpContext);
+            _source = (string)host.GetProperty(PropCode.ErrorSource);
+            _Line = (int)host.GetProperty(PropCode.ErrorLine);
+            _Offset = (int)host.GetProperty(PropCode.ErrorOffset) - 1;
+            _scode = (int)host.GetProperty(PropCode.ErrorNumber);
 
             int sc = _scode;
             int facility = (sc >> 16) & 0xffff;
@@ -55,9 +55,9 @@ namespace FendaLin.Basic
             }
             else
             {
-                _number = (int)sc;
+                _number = sc;
             }
-            _inner = (Exception)target.GetProperty(PropCode.ErrorInnerException);
+            _inner = (Exception)host.GetProperty(PropCode.ErrorInnerException);
         }
 
         internal Error(Exception e, Exception innerException = null)
@@ -111,7 +111,7 @@ namespace FendaLin.Basic
                 }
                 else
                 {
-                    _number = (int)sc;
+                    _number = sc;
                 }
 
                 idx = _description.IndexOf('\r');

@@ -49,12 +49,12 @@ namespace FendaLin.Basic
         /// </summary>
         public object Evaluate(string name, params object[] args)
         {
-            return (object)MethPA(name, args);
+            return MethPA(name, args);
         }
 
         public object EvaluatePA(string name, object[] args)
         {
-            return (object)MethPA(name, args);
+            return MethPA(name, args);
         }
 
         /// <summary>

@@ -112,8 +112,7 @@ namespace FendaLin.Basic.Internal
 
     public static string GetInstallPath(string subdir)
     {
-      string regpath = "Software\\Polar Engineering\\FendaLin Basic v10 - For .NET 4.0\\InstallDirectory";
-      return ResolveRegistryPath(regpath, subdir);
+      return ResolveRegistryPath("Software\\Polar Engineering\\FendaLin Basic v10 - For .NET 4.0\\InstallDirectory", subdir);
     }
 
     /// <summary>
@@ -124,24 +123,24 @@ namespace FendaLin.Basic.Internal
     {
       string s=null;
       int i = regpath.LastIndexOf('\\');
-      string name = regpath.Substring(0, i);
-      string value = regpath.Substring(i + 1);
+      string keyPath = regpath.Substring(0, i);
+      string valueName = regpath.Substring(i + 1);
       // The per-user hive is read first and wins. HKEY_LOCAL_MACHINE is only a fallback.
-      using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(name))
+      using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(keyPath))
       {
         if (rk != null)
         {
           // The cast throws if the registry value exists but is not a string, for example a DWORD.
-          s = (string)rk.GetValue(value);
+          s = (string)rk.GetValue(valueName);
         }// if
       }
       if(s==null)
       {
-        using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(name))
+        using (Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyPath))
         {
           if (rk != null)
           {
-            s = (string)rk.GetValue(value);
+            s = (string)rk.GetValue(valueName);
           }// if
         }
         if (s == null)
@@ -192,8 +191,7 @@ namespace FendaLin.Basic.Internal
     /// </summary>
     public static void ThrowApplicationError(string text)
     {
-      Exception e = new ApplicationException(text);
-      Rethrow(e);
+      Rethrow(new ApplicationException(text));
     }
     public static void Rethrow(Exception e)
     {
