@@ -2246,11 +2246,11 @@ namespace FendaLin.Basic
         {
             switch (Shutdown())
             {
-                case 1:
+                case (int)EventReturnConstants.EventResultHandled:
                     e.Cancel = true;
                     break;
 
-                case -1:
+                case (int)EventReturnConstants.EventResultPending:
                     _shutdownTimer!.Enabled = true;
                     e.Cancel = true;
                     break;

@@ -1534,7 +1534,7 @@ namespace FendaLin.Basic
               break;
           }
 
-          if (methDef.Result != 0 && trace.Tracing)
+          if (methDef.Result != TypeCode.Empty && trace.Tracing)
             engine.TraceResult(ret);
           return ret;
         }

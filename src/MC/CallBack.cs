@@ -56,7 +56,7 @@ namespace FendaLin.Basic.MC {
 		[DispId(2)]
 		public int CloseSheet(int sheet) {
 			// Slot 1 starts at -1, which is returned if no handler changes it.
-			object[] x = _fire.Fire(EventCode.CloseSheet, new object[] { sheet, -1 });
+			object[] x = _fire.Fire(EventCode.CloseSheet, new object[] { sheet, (int)SheetCloseConstants.CancelSheetClose });
 			return (int)x[1];
 		}
 
