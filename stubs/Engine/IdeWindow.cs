@@ -14,7 +14,7 @@ namespace FendaLin.Basic.StandIn
 		private const int WS_DISABLED = 0x08000000;
 		private const int WS_VISIBLE = 0x10000000;
 
-		// Set message -> the get message that reads its value back (the property table, Appendix.cs).
+		// Set message -> the get message that reads its value back (the property table, DefinitionTables.cs).
 		private static readonly int[] numberPairs = {
 			185, 184, 1265, 1264, 1267, 1266, 1269, 1268, 1305, 1292, 1307, 1294, 1317, 1316, 1321, 1320,
 			1323, 1322, 1325, 1324, 1383, 1382, 1391, 1390, 1393, 1392, 1403, 1402, 1405, 1404, 1440, 1439,
