@@ -167,7 +167,7 @@ namespace FendaLin.Basic
         /// Writes identifying details (type, assemblies, native version, thread and domain) to the
         /// trace. The Trace method calls this again so a trace started later still carries them.
         /// </summary>
-        private void InitializeHandleDetails()
+        private void TraceEnvironment()
         {
             basic_!.TraceNamedValue("*Type", GetTheRealType().ToString());
             basic_.TraceNamedValue("*Assembly", GetTheRealType().Assembly.FullName!);
@@ -196,7 +196,7 @@ namespace FendaLin.Basic
                 using (new TracingScope(basic_!, true))
                 {
                     basic_!.OpenScope("*Initialize");
-                    InitializeHandleDetails();
+                    TraceEnvironment();
                     // Staged properties must reach the engine before the IDE is initialized below.
                     SetBasicPropertyValues();
                 }
@@ -3586,7 +3586,7 @@ namespace FendaLin.Basic
                             break;
 
                         case MethCode.Trace:
-                            InitializeHandleDetails();
+                            TraceEnvironment();
                             result = mc_!.InvokeMethod(methCode, parms);
                             break;
 
