@@ -762,7 +762,7 @@ namespace FendaLin.Basic
       if (forms_ == null) return;
       // Passing None means detach the form from every category. With form set to null, each
       // category's existing association is only removed.
-      if (category == ManageConstants.None) // if none
+      if (category == ManageConstants.None)
       {
         category = ManageConstants.All;
         form = null;
